@@ -59,9 +59,9 @@ public class NetworkRecordsView : MonoBehaviour
 					break;
 						
 				// Any kind of resquest error
-				case LeaderboardManager.SMStates.TRANSACTION_ERROR_WWW_CONNECTION:
-				case LeaderboardManager.SMStates.TRANSACTION_ERROR_TIMEOUT:
-				case LeaderboardManager.SMStates.TRANSACTION_ERROR_CANCELLED:
+				case LeaderboardManager.SMStates.TRANSACTION_FINISHED_NOK:
+				case LeaderboardManager.SMStates.TRANSACTION_FINISHED_TIMEOUT:
+				case LeaderboardManager.SMStates.TRANSACTION_FINISHED_FAILED:
 				{
 					requested = false;
 					AvisoMsg.Text  = "THERE WAS AN ERROR\nCONNECTING TO THE\nLEADERBOARD. PLEASE\nTRY AGAIN LATER.";

@@ -1,0 +1,160 @@
+// Stand-in for the Unity engine's built-in components: audio, animation, camera, renderer, art assets.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length = 1;
+		public AudioClip() { }
+		public AudioClip(string name, float length) { this.name = name; this.length = length; }
+	}
+
+	// Plays until its clip's length of unscaled time has passed, unless it loops.
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1;
+		public float pitch = 1;
+		public bool loop;
+		public bool playOnAwake = true;
+		public bool mute;
+		float startedAt = -1;
+		bool playing;
+
+		void Awake() { if (playOnAwake && clip != null) Play(); }
+		public bool isPlaying
+		{
+			get
+			{
+				if (playing && !loop && (clip == null || Time.realtimeSinceStartup - startedAt >= clip.length)) playing = false;
+				return playing;
+			}
+		}
+		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float v) { }
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1;
+	}
+
+	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+
+	public class AnimationState
+	{
+		public string name;
+		public float speed = 1, time, weight;
+		public bool enabled;
+		public WrapMode wrapMode;
+	}
+
+	// Keeps its states and which one plays; no clip moves anything.
+	public class Animation : Behaviour
+	{
+		public Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		public string playing;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState s;
+				if (!states.TryGetValue(name, out s)) { s = new AnimationState { name = name }; states[name] = s; }
+				return s;
+			}
+		}
+		public bool isPlaying { get { return playing != null; } }
+		public bool IsPlaying(string name) { return playing == name; }
+		public bool Play() { playing = "default"; return true; }
+		public bool Play(string name) { playing = name; this[name].enabled = true; return true; }
+		public void CrossFade(string name) { Play(name); }
+		public void Stop() { playing = null; }
+		public void Rewind(string name) { this[name].time = 0; }
+	}
+
+	public class Camera : Behaviour
+	{
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject g in GameObject.FindGameObjectsWithTag("MainCamera"))
+				{
+					Camera c = g.GetComponent<Camera>();
+					if (c != null && c.enabled) return c;
+				}
+				return null;
+			}
+		}
+		public float fieldOfView = 60;
+		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+		public int cullingMask = -1;
+		public float depth;
+		public bool orthographic;
+		public float orthographicSize = 5;
+
+		// A ray from the camera through a screen point, for a perspective camera.
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			float h = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2) * 2;
+			float w = h * Screen.width / Screen.height;
+			Vector3 local = new Vector3((p.x / Screen.width - 0.5f) * w, (p.y / Screen.height - 0.5f) * h, 1);
+			return new Ray(transform.position, transform.TransformDirection(local));
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 l = transform.InverseTransformPoint(p);
+			float h = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2) * 2;
+			float w = h * Screen.width / Screen.height;
+			if (l.z == 0) return new Vector3(0, 0, 0);
+			return new Vector3((l.x / l.z / w + 0.5f) * Screen.width, (l.y / l.z / h + 0.5f) * Screen.height, l.z);
+		}
+	}
+
+	public class Texture : Object { public int width = 1, height = 1; }
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int w, int h) { width = w; height = h; }
+	}
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Material() { }
+		public Material(Material m) { if (m != null) { color = m.color; mainTexture = m.mainTexture; } }
+		public void SetColor(string prop, Color c) { color = c; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		Material shared;
+		public Material material
+		{
+			get { if (shared == null) shared = new Material(); return shared; }
+			set { shared = value; }
+		}
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
+	}
+	public class MeshRenderer : Renderer { }
+
+	public class Mesh : Object { }
+	public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
+
+	public class ParticleEmitter : Component
+	{
+		public bool emit;
+		public float minEmission, maxEmission;
+	}
+
+	public class Light : Behaviour { public float intensity = 1; public Color color = Color.white; }
+}
