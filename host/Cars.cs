@@ -37,7 +37,7 @@ public static class Cars
 		car.tag = "Car";
 		Build.Add<Rigidbody>(car, r => { r.mass = 300; r.useGravity = false; });
 		Build.Add<BoxCollider>(car, c => c.size = new Vector3(1.2f, 0.6f, 2.4f));
-		acelera acel = Build.Add<acelera>(car, a => { a.energized = true; a.velocidademax = 22 + i * 0.4f; });
+		acelera acel = Build.Add<acelera>(car, a => { a.energized = true; a.velocidademax = 44 + i * 0.3f; });
 		car.AddComponent<OficialTimer>();
 		car.AddComponent<SpecialFX>();
 		Vector3[] montes = { new Vector3(-0.6f, 0, 0.8f), new Vector3(0.6f, 0, 0.8f), new Vector3(-0.6f, 0, -0.8f), new Vector3(0.6f, 0, -0.8f) };

@@ -36,11 +36,12 @@ public class acelera : MonoBehaviour
 	public WheelCollider[] ColiderRodas;
 	
 	// Speed in units per second at full throttle, push and brake in units per second squared.
-	public float velocidademax = 24f;
-	public float aceleracao = 12f;
-	public float freio = 30f;
-	// The bend that grip holds: a turn of a degrees is taken up to aderencia * 600 / a.
+	public float velocidademax = 45f;
+	public float aceleracao = 20f;
+	public float freio = 50f;
+	// The bend that grip holds: a turn of a degrees is taken up to aderencia * 1350 / a.
 	public float aderencia = 1f;
+	public float arranque = 8f;
 	
 	bool derrapou;
 	
@@ -91,7 +92,7 @@ public class acelera : MonoBehaviour
 	/// </summary>
 	public float LimiteCurva (float angulo)
 	{
-		return angulo < 1f ? Mathf.Infinity : aderencia * 600f / angulo;
+		return angulo < 1f ? Mathf.Infinity : aderencia * 1350f / angulo;
 	}
 	
 	void LateUpdate ()
@@ -119,7 +120,14 @@ public class acelera : MonoBehaviour
 			rigidbody.velocity = transform.forward * velocity;
 			return;
 		}
-		derrapou = derrapou && energized;
+		// Back on the slot the body sits on its guide again.
+		Transform guia = thiswayfolow.transform;
+		if(guia.parent == transform && guia.localPosition != Vector3.zero)
+		{
+			Vector3 onde = guia.position;
+			transform.position = onde;
+			guia.localPosition = Vector3.zero;
+		}
 		if(velocity > 0)
 			tempoatual += dt / 6;
 		
@@ -129,12 +137,17 @@ public class acelera : MonoBehaviour
 		else
 		{
 			// The opponents keep under the grip of the bend ahead.
-			float alvo = reduzir > 0 ? Mathf.Min(velocidademax, LimiteCurva(reduzir) * 0.8f) : velocidademax;
+			float alvo = reduzir > 0 ? Mathf.Min(velocidademax, LimiteCurva(reduzir) * 0.9f) : velocidademax;
 			acelerador = velocity < alvo ? 1f : 0f;
 			if(velocity > alvo)
 				velocity = Mathf.Max(alvo, velocity - freio * dt);
 		}
 		float desejada = velocidademax * acelerador;
+		// Power on the slot kicks a car at rest straight off: its first step is taken at once,
+		// before WayFolow next measures how far the car is from its waypoint.
+		bool parado = acelerador > 0 && velocity < arranque;
+		if(parado)
+			velocity = Mathf.Min(desejada, arranque);
 		if(velocity < desejada)
 			velocity = Mathf.Min(desejada, velocity + aceleracao * dt);
 		else
@@ -154,5 +167,7 @@ public class acelera : MonoBehaviour
 		transform.rotation = Quaternion.LookRotation(rumo);
 		// Never past the waypoint in one step, so WayFolow sees the car arrive.
 		rigidbody.velocity = rumo / falta * Mathf.Min(velocity, falta / dt);
+		if(parado)
+			transform.position += rigidbody.velocity * dt;
 	}
 }

@@ -1,0 +1,144 @@
+// The career: the track selections (and the records browsers, the same without medals) and the
+// race scenes Pista00..Pista13, and PistaPlayer for the player's own tracks.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static readonly string[] categorias = { "Novice", "Advanced", "Pro" };
+	static readonly int[] primeiras = { 0, 6, 11 };
+
+	static partial void RegisterRaces()
+	{
+		for (int c = 0; c < categorias.Length; c++)
+		{
+			int primeira = primeiras[c];
+			Add("Trackselection" + categorias[c], () => Selecao(primeira, true));
+			Add("TrackRecordsSelection" + categorias[c], () => Selecao(primeira, false));
+		}
+		for (int i = 0; i < Tracks.Layouts.Length; i++)
+		{
+			string layout = Tracks.Layouts[i];
+			Add("Pista" + i.ToString("00"), () => Corrida(Tracks.Pecas(layout)));
+		}
+		Add("PistaPlayer", () => Corrida(null));
+	}
+
+	// A track selection: the preview of each layout of the category turning under its camera.
+	static void Selecao(int primeira, bool medalhas)
+	{
+		Transform centro = Build.Obj("centro").transform;
+		Build.Cam("Main Camera", new Vector3(0, 250, -250), centro).transform.LookAt(centro);
+		Transform ui = Build.Obj("UI").transform;
+		TrackLoad t = Build.Add<TrackLoad>(Build.Obj("TrackLoad"), s =>
+		{
+			s.Paidetodos = Build.Obj("Paidetodos");
+			s.pecas = Tracks.Pecas();
+			s.pecascolocadas = new GameObject[100];
+			s.Pistas = Tracks.Categoria(primeira);
+			s.largadapivo = Build.Obj("largadapivo").transform;
+			s.centro = centro;
+			s.GeraPista = true;
+		});
+		t.setas = Build.Obj("setas", ui);
+		Build.Button(t.setas.transform, t, "next");
+		Build.Button(t.setas.transform, t, "prev");
+		Build.Buttons(ui, t, "back", "ViewRecords");
+		t.botaoRace = Build.Button(ui, t, "run", "RACE").gameObject;
+		t.bestTime = Build.Label(ui, "best time");
+		if (!medalhas) return;
+		t.lockedText = Build.Label(ui, "locked", "LOCKED").gameObject;
+		Transform moedas = Build.Obj("medals", ui).transform;
+		t.moedas = new GameObject[4];
+		string[] nomes = { "gold", "silver", "bronze", "no medal" };
+		for (int i = 0; i < 4; i++) t.moedas[i] = Build.Label(moedas, "medal", nomes[i]).gameObject;
+	}
+
+	// A race on the layout given, or, with none, on the player's track (PistaPlayerEd).
+	static void Corrida(int[] layout)
+	{
+		Cars.RegisterResources();
+		GameObject largada = Tracks.Largada(Vector3.zero);
+		TrackEd semente = Build.Add<TrackEd>(Build.Obj("semente"), s =>
+		{
+			s.Paidetodos = Build.Obj("Paidetodos");
+			s.pecas = Tracks.Pecas();
+			s.pecascolocadas = new GameObject[100];
+			s.largada = largada;
+			if (layout != null) { s.pistavec = layout; s.GeraPista = true; }
+		});
+
+		Camera cam = Build.Cam("Main Camera", new Vector3(0, 40, -40));
+		FolowCar folow = Build.Add<FolowCar>(cam.gameObject, f =>
+		{
+			f.distancia = new[] { new Vector3(0, 8, -16), new Vector3(0, 6, -12), new Vector3(0, 90, -10), new Vector3(0, 12, -30) };
+			f.delay = 2; f.delaylook = 4; f.ffactor = 10;
+		});
+		GameObject podium = Build.Art("Podium", null, new Vector3(-60, 0, 20));
+		string[] lugares = { "First", "Second", "Tird", "Forth" };
+		for (int i = 0; i < 4; i++) Build.Obj(lugares[i], podium.transform, new Vector3(i * 4 - 6, 3 - i, 0));
+
+		// The HUD: its three panels, the throttle, the camera buttons, the podium's payout.
+		UIPanelManager manager = Build.Panels("HUD panels", null, "HUD", "TELA PAUSE", "TELA PODIUM");
+		Transform hud = Build.Panel(manager, "HUD"), pausa = Build.Panel(manager, "TELA PAUSE"), fim = Build.Panel(manager, "TELA PODIUM");
+		HUDController h = Build.Add<HUDController>(Build.Obj("HUDController"), c => { c.cam = folow; c.manager = manager; });
+		GameObject pai = Build.Obj("controls", hud);
+		h.pai = pai;
+		h.acelerador = Build.Slider(pai.transform, "throttle");
+		h.velocimeterdigi = Build.Slider(pai.transform, "speed");
+		h.volante = Build.Slider(pai.transform, "wheel");
+		h.volantinho = Build.Obj("volantinho", pai.transform).transform;
+		h.Dpad = Build.Obj("Dpad", pai.transform);
+		h.menuTemp = Build.Button(pai.transform, h, "Reslot", "RESLOT");
+		h.Nitro = Build.Label(pai.transform, "Nitro");
+		h.Lap = Build.Label(pai.transform, "Lap");
+		h.Position = Build.Label(pai.transform, "Position");
+		h.TotalTime = Build.Label(pai.transform, "TotalTime");
+		h.BestLap = Build.Label(pai.transform, "BestLap");
+		h.CurrLap = Build.Label(pai.transform, "CurrLap");
+		Build.Radios(pausa, "camera", h, "ChangeCam0", "ChangeCam1", "ChangeCam2");
+		Build.Buttons(pausa, h, "UnPause", "Restart", "Quit");
+		h.BestLapFim = Build.Label(fim, "BestLapFim");
+		h.moedasGanhasPosicao = Build.Label(fim, "coins for the place");
+		h.moedasGanhasRecord = Build.Label(fim, "coins for the record");
+		h.moedasGanhasTotal = Build.Label(Build.Obj("coins", fim).transform, "coins earned");
+		h.record = Build.Label(fim, "record", "NEW RECORD!").gameObject;
+		h.next = Build.Button(fim, h, "Next").gameObject;
+		Build.Buttons(fim, h, "Restart", "Quit");
+		NetworkRecords rede = Build.Obj("NetworkRecords").AddComponent<NetworkRecords>();
+		rede.sendRecordBtn = Build.Button(fim, rede, "SendRecord").gameObject;
+		GameObject ver = Build.Button(fim, rede, "ViewRecord").gameObject;
+		if (layout == null)
+			Build.Add<PistaPlayerEd>(Build.Obj("PistaPlayerEd"), p => { p.semente = semente; p.botaoSendRecords = rede.sendRecordBtn; p.botaoViewRecords = ver; });
+
+		// The grid, the lanes' first waypoints, the countdown.
+		GameObject inst = Build.Obj("Instanciador");
+		Build.Sound(inst, "beep", 0.3f, false, false);
+		Build.Add<Instanciador>(inst, s =>
+		{
+			s.carros = Cars.Prefabs();
+			s.posicoes = new GameObject[4];
+			s.Waypoints = new GameObject[4];
+			for (int j = 0; j < 4; j++)
+			{
+				s.posicoes[j] = Build.Obj("grid" + j, null, new Vector3(Tracks.Faixas[j], 0, 16 + (j % 2) * 4));
+				s.Waypoints[j] = largada.transform.Find("W" + (j + 1) + "u").gameObject;
+			}
+			s.ingamecars = new GameObject[4];
+			s.OficialT = new OficialTimer[4];
+			s.HUD = h;
+			s.Cam = folow;
+			s.Beep = s.audio;
+			s.passby = 3;
+		});
+		inst.AddComponent<PositionControl>();
+
+		// Dressing: screen placement of the HUD, and the start lights that go after the countdown.
+		GameObject caixa = Build.Obj("position box", hud);
+		Build.Add<EZScreenPlacement>(caixa, e => e.screenPos = new Vector3(60, 580, 10));
+		Build.Add<ScreenPlacement>(caixa, p => p.screenPos = new Vector3(60, 580, 10));
+		Build.Add<FixEZPlacement>(Build.Obj("throttle placement", hud), f => f.ex = caixa.GetComponent<EZScreenPlacement>());
+		Build.Add<TimeDestroy>(Build.Art("start lights"), t => t.TimeToDestroy = 40);
+		WatchSoundAndFade();
+		Watch(() => "camera mode " + folow.cameran);
+	}
+}
