@@ -18,7 +18,7 @@ public class StartTests
 
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Loading", 6));
 		Assert.Equal("Intro", LoadingManager.nextLevel);
-		bool secondScreen = GameObject.Find("loading screen 2") != null;
+		GameObject first = GameObject.Find("loading screen 2");
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Intro", 1));
 
 		FlythoughController fly = (FlythoughController)Object.FindObjectOfType(typeof(FlythoughController));
@@ -30,9 +30,12 @@ public class StartTests
 		Assert.NotEqual(start, fly.transform.position);
 		Assert.True(((SmoothLookAt)Object.FindObjectOfType(typeof(SmoothLookAt))).enabled);
 
-		Game.Do("hold 10 10", "release");
+		Game.Do("hold 10 10");
 		Assert.Equal("Loading", Application.loadedLevelName);
 		Assert.Equal("Menu", LoadingManager.nextLevel);
-		Assert.NotEqual(secondScreen, GameObject.Find("loading screen 2") != null);
+		GameObject second = GameObject.Find("loading screen 2");
+		Game.Do("release");
+		Assert.NotEqual(first.active, second.active);
+		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 }
