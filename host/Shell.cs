@@ -91,6 +91,10 @@ public static class Shell
 			case "scroll": Input.Scroll(Number(arg)); return "";
 			case "wait": waitFrames = Mathf.CeilToInt(Number(arg) / FrameTime); return "";
 			case "show": return Show();
+			case "load":
+				if (!Engine.HasScene(arg)) return "no scene " + arg + "\n";
+				Application.LoadLevel(arg);
+				return "";
 			case "quit": Application.Quit(); return "";
 			default: return "unknown command " + w[0] + "\n";
 		}
