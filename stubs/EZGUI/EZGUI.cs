@@ -19,6 +19,8 @@ public class UIPanel : MonoBehaviour
 {
 	public int index;
 	public EZTransitionList Transitions = new EZTransitionList();
+	// Set, the panel and all under it are inactive while dismissed and active again when brought in.
+	public bool deactivateAllOnDismiss;
 }
 
 // Its panels are the UIPanel children; the current one is the lowest index unless startPanel names another.
@@ -58,13 +60,19 @@ public class UIPanelManager : MonoBehaviour
 
 	public void BringIn(string name)
 	{
-		foreach (UIPanel p in Panels) if (p.name == name) { current = p; return; }
+		foreach (UIPanel p in Panels) if (p.name == name) { BringIn(p); return; }
 	}
 	public void BringIn(int index)
 	{
-		foreach (UIPanel p in Panels) if (p.index == index) { current = p; return; }
+		foreach (UIPanel p in Panels) if (p.index == index) { BringIn(p); return; }
 	}
-	public void BringIn(UIPanel panel) { current = panel; }
+	public void BringIn(UIPanel panel)
+	{
+		UIPanel old = CurrentPanel;
+		current = panel;
+		if (old != null && old != panel && old.deactivateAllOnDismiss) old.gameObject.SetActiveRecursively(false);
+		if (panel.deactivateAllOnDismiss) panel.gameObject.SetActiveRecursively(true);
+	}
 
 	// Both wrap round.
 	public void MoveForward() { Move(1); }
@@ -74,7 +82,7 @@ public class UIPanelManager : MonoBehaviour
 		UIPanel[] all = Panels;
 		if (all.Length == 0) return;
 		int i = System.Array.IndexOf(all, CurrentPanel);
-		current = all[((i + step) % all.Length + all.Length) % all.Length];
+		BringIn(all[((i + step) % all.Length + all.Length) % all.Length]);
 	}
 }
 
