@@ -38,9 +38,13 @@ public static partial class Scenes
 		Build.Button(coins, g, "BuyCoins");
 
 		Transform noMoney = Build.Panel(g.panelManager, "NO MONEY");
-		g.UnlockInPopUp = Build.Label(noMoney, "UnlockInPopUp", "UNLOCK THE ONE BEFORE FIRST").gameObject;
-		g.PopUpMessage = Build.Label(noMoney, "PopUpMessage", "NOT ENOUGH COINS").gameObject;
+		// Laid out with the unlock hint back and the back button left, until a part's purchase places them.
+		Build.Label(noMoney, "NoMoney", "NOT ENOUGH COINS");
+		g.UnlockInPopUp = Build.Art("UnlockInPopUp", noMoney, new Vector3(0, 0, -11));
+		g.PopUpMessage = Build.Label(noMoney, "PopUpMessage", "UNLOCK THE ONE BEFORE IT FIRST").gameObject;
+		g.PopUpMessage.transform.localPosition = new Vector3(0, 0, -11);
 		g.PopUpBack = Build.Button(noMoney, g, "BackB").gameObject;
+		g.PopUpBack.transform.localPosition = new Vector3(-56, 0, 0);
 
 		GameObject click = Build.Obj("Click");
 		Build.Sound(click, "click", 0.2f, false, false);
