@@ -98,10 +98,11 @@ public static class Shell
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	// Whether an object can be seen: active, and every panel above it is its manager's current one.
+	// Whether an object can be seen: active, not moved far off (as scripts hide things), and every
+	// panel above it is its manager's current one.
 	public static bool Visible(GameObject g)
 	{
-		if (!g.active) return false;
+		if (!g.active || g.transform.position.magnitude >= 5000) return false;
 		for (Transform t = g.transform; t != null; t = t.parent)
 		{
 			UIPanel p = t.GetComponent<UIPanel>();

@@ -73,7 +73,7 @@ public class NetworkRecordsView : MonoBehaviour
 	
 	void FillLeaderBoardInfo()
 	{
-		int n = tabela.transform.GetChildCount();
+		int n = Mathf.Min(tabela.transform.GetChildCount(), recordList.Count);
 		Transform[] lines = new Transform[n];
 		
 		for (int i = 0; i < n; i++)
@@ -164,21 +164,21 @@ public class NetworkRecordsView : MonoBehaviour
                 if (bestLapZero)
                     LoadingManager.nextLevel = "TrackRecordsSelectionNovice";
                 else
-                    LoadingManager.nextLevel = "TrackSelectionNovice";
+                    LoadingManager.nextLevel = "TrackselectionNovice";
             break;
             
             case '2':
                 if (bestLapZero)
                     LoadingManager.nextLevel = "TrackRecordsSelectionAdvanced";
                 else
-                    LoadingManager.nextLevel = "TrackSelectionAdvanced";
+                    LoadingManager.nextLevel = "TrackselectionAdvanced";
             break;
                 
             case '3':
                 if (bestLapZero)
                     LoadingManager.nextLevel = "TrackRecordsSelectionPro";
                 else
-                    LoadingManager.nextLevel = "TrackSelectionPro";
+                    LoadingManager.nextLevel = "TrackselectionPro";
             break;
 
             default:

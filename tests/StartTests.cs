@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +19,9 @@ public class StartTests
 
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Loading", 6));
 		Assert.Equal("Intro", LoadingManager.nextLevel);
-		bool secondScreen = GameObject.Find("loading screen 2") != null;
+		// Whether the first Loading shows screen 2 once started (its Start flips a static flag that
+		// every earlier Loading, in other tests too, has flipped).
+		bool secondScreen = !(bool)typeof(LoadingManager).GetField("toShow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Intro", 1));
 
 		FlythoughController fly = (FlythoughController)Object.FindObjectOfType(typeof(FlythoughController));
