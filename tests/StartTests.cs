@@ -18,7 +18,7 @@ public class StartTests
 
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Loading", 6));
 		Assert.Equal("Intro", LoadingManager.nextLevel);
-		GameObject first = GameObject.Find("loading screen 2");
+		bool secondScreen = ((LoadingManager)Object.FindObjectOfType(typeof(LoadingManager))).tela2.active;
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Intro", 1));
 
 		FlythoughController fly = (FlythoughController)Object.FindObjectOfType(typeof(FlythoughController));
@@ -33,9 +33,8 @@ public class StartTests
 		Game.Do("hold 10 10");
 		Assert.Equal("Loading", Application.loadedLevelName);
 		Assert.Equal("Menu", LoadingManager.nextLevel);
-		GameObject second = GameObject.Find("loading screen 2");
+		Assert.NotEqual(secondScreen, ((LoadingManager)Object.FindObjectOfType(typeof(LoadingManager))).tela2.active);
 		Game.Do("release");
-		Assert.NotEqual(first.active, second.active);
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 }
