@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +19,9 @@ public class StartTests
 
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Loading", 6));
 		Assert.Equal("Intro", LoadingManager.nextLevel);
-		bool secondScreen = ((LoadingManager)Object.FindObjectOfType(typeof(LoadingManager))).tela2.active;
+		// Loading's Start flips a static flag that every earlier Loading, in other tests too, flipped.
+		FieldInfo toShow = typeof(LoadingManager).GetField("toShow", BindingFlags.NonPublic | BindingFlags.Static);
+		bool secondScreen = !(bool)toShow.GetValue(null);
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Intro", 1));
 
 		FlythoughController fly = (FlythoughController)Object.FindObjectOfType(typeof(FlythoughController));
@@ -33,8 +36,8 @@ public class StartTests
 		Game.Do("hold 10 10");
 		Assert.Equal("Loading", Application.loadedLevelName);
 		Assert.Equal("Menu", LoadingManager.nextLevel);
-		Assert.NotEqual(secondScreen, ((LoadingManager)Object.FindObjectOfType(typeof(LoadingManager))).tela2.active);
 		Game.Do("release");
+		Assert.NotEqual(secondScreen, (bool)toShow.GetValue(null));
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 }
