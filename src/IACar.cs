@@ -167,8 +167,8 @@ public class IACar : MonoBehaviour {
 					WayspassedLap = 0;
 					if(IdealSectorTimes[indexsector] > CurrentsectorTime || IdealSectorTimes[indexsector] == 0){												
 						for(int j =0;j<Currentsector.Length;j++){
-							IdealLap[j * indexsector] = Currentsector[j];
-							IdealLapAcell[j * indexsector] = CurrentsectorAcell[j]; 											
+							IdealLap[indexsector * Currentsector.Length + j] = Currentsector[j];
+							IdealLapAcell[indexsector * Currentsector.Length + j] = CurrentsectorAcell[j]; 											
 						}
 						niveldaia ++;	
 					}
@@ -195,8 +195,8 @@ public class IACar : MonoBehaviour {
 						IdealSectorTimes[indexsector]  = CurrentsectorTime;
 						for(int x =0;x<Currentsector.Length;x++)
 							{
-							IdealLap[x * indexsector] = Currentsector[x];
-							IdealLapAcell[x * indexsector] = CurrentsectorAcell[x]; 
+							IdealLap[indexsector * Currentsector.Length + x] = Currentsector[x];
+							IdealLapAcell[indexsector * Currentsector.Length + x] = CurrentsectorAcell[x]; 
 							}
 					}
 				
