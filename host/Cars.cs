@@ -46,7 +46,8 @@ public static class Cars
 		{
 			GameObject monte = Build.Obj("roda" + m, car.transform, montes[m]);
 			Build.Add<RodaChoose>(monte, r => r.acelerae = acel);
-			acel.ColiderRodas[m] = Build.Add<WheelCollider>(monte, w => { w.radius = 0.3f; w.suspensionDistance = 0.1f; });
+			// The slot, not the tyres, steers a slot car: its wheels roll free.
+			acel.ColiderRodas[m] = Build.Add<WheelCollider>(monte, w => { w.radius = 0.3f; w.suspensionDistance = 0.1f; w.forwardFriction.stiffness = 0; w.sidewaysFriction.stiffness = 0; });
 		}
 		GameObject train = Build.Obj("train", car.transform);
 		Build.Add<Rigidbody>(train, r => r.useGravity = false);

@@ -77,10 +77,10 @@ public class PositionControl : MonoBehaviour
 				for(int i = 0; i < CarrosT.Length; i ++)
 				{
 					CarrosT[i].finish=true;
-					// Walks the sorted array so that TotalTime never drops. Times of 50 then 40
-					// become 50 then 51, which keeps the progress order once every car is marked
-					// finished.
-					if(CarrosT[i].TotalTime<tempominimo && tempominimo>0)
+					// Walks the sorted array so that TotalTime always rises. Times of 50 then 40
+					// (or 50 again) become 50 then 51, which keeps the progress order once every
+					// car is marked finished.
+					if(CarrosT[i].TotalTime<=tempominimo && tempominimo>0)
 					{		
 						print("aconteceu");
 						CarrosT[i].TotalTime=tempominimo+1.0f;
@@ -154,7 +154,7 @@ public class PositionControl : MonoBehaviour
 						if(CData[i]!=nil)
 						{
 							CData[i].SetFinished();
-							if(CData[i].TotalTime<tempominimo && tempominimo>0)
+							if(CData[i].TotalTime<=tempominimo && tempominimo>0)
 							{
 								CData[i].TotalTime=tempominimo+1.0f;
 							}

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class FreeDriveTests
+public class FreeDriveTests : GameTest
 {
 	static IACar IA(string car) { return GameObject.Find(car).GetComponent<IACar>(); }
 

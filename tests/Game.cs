@@ -1,10 +1,17 @@
 // Starts the game in a scene for a test, with PlayerPrefs in a file of the test's own, and runs it.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+	protected GameTest() { Game.Fresh(); }
+}
 
 public static class Game
 {
@@ -17,6 +24,24 @@ public static class Game
 		Shell.Start(scene);
 		Shell.Frame();
 	}
+
+	// As a new process would have them: the game's and the plug-ins' static fields back to their
+	// first values. Each test starts so (GameTest).
+	public static void Fresh()
+	{
+		if (firstValues == null)
+		{
+			firstValues = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(MainScript).Assembly.GetTypes())
+				if (t.Namespace == null && !t.IsGenericTypeDefinition)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+						if (!f.IsLiteral && !f.IsInitOnly) firstValues[f] = Copy(f.GetValue(null));
+		}
+		foreach (KeyValuePair<FieldInfo, object> f in firstValues) f.Key.SetValue(null, Copy(f.Value));
+	}
+
+	static Dictionary<FieldInfo, object> firstValues;
+	static object Copy(object v) { return v is Array ? ((Array)v).Clone() : v; }
 
 	// Runs frames until the condition holds, for at most this many seconds of game-clock time.
 	public static bool RunUntil(Func<bool> condition, float seconds)

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class GarageTests
+public class GarageTests : GameTest
 {
 	// The garage started with these coins saved and nothing else.
 	static void Open(int coins)

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class OfferWallTests
+public class OfferWallTests : GameTest
 {
 	// What only test code may do: set the offer-wall balance, make the Facebook page liked.
 	static void Set(Type t, string field, object v) { t.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, v); }

@@ -10,7 +10,7 @@ using Xunit;
 using S = LeaderboardManager.SMStates;
 
 // Each test has its own records server on a free port of this machine, and the game's WWW sent there.
-public class RecordsTests : IDisposable
+public class RecordsTests : GameTest, IDisposable
 {
 	readonly string file = Path.GetTempFileName();
 	readonly RecordsServer server;

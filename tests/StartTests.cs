@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class StartTests
+public class StartTests : GameTest
 {
 	[Fact]
 	public void SplashesFadeThenLoadingThenIntroThenLoadingForTheMenu()
