@@ -34,6 +34,7 @@ public static partial class Scenes
 		RegisterGarage();
 		RegisterRaces();
 		RegisterEditor();
+		RegisterPlayerTracks();
 		RegisterRecords();
 		RegisterMultiplayer();
 		RegisterTapjoy();
@@ -45,6 +46,7 @@ public static partial class Scenes
 	static partial void RegisterGarage();
 	static partial void RegisterRaces();
 	static partial void RegisterEditor();
+	static partial void RegisterPlayerTracks();
 	static partial void RegisterRecords();
 	static partial void RegisterMultiplayer();
 	static partial void RegisterTapjoy();
