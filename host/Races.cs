@@ -42,8 +42,10 @@ public static partial class Scenes
 		t.setas = Build.Obj("setas", ui);
 		Build.Button(t.setas.transform, t, "next");
 		Build.Button(t.setas.transform, t, "prev");
-		Build.Buttons(ui, t, "back", "ViewRecords");
-		t.botaoRace = Build.Button(ui, t, "run", "RACE").gameObject;
+		Build.Button(ui, t, "back");
+		// In a records browser the button the lock governs is ViewRecords.
+		GameObject ver = Build.Button(ui, t, "ViewRecords").gameObject;
+		t.botaoRace = medalhas ? Build.Button(ui, t, "run", "RACE").gameObject : ver;
 		t.bestTime = Build.Label(ui, "best time");
 		if (!medalhas) return;
 		t.lockedText = Build.Label(ui, "locked", "LOCKED").gameObject;

@@ -46,19 +46,15 @@ public class RecordsTests : GameTest, IDisposable
 		return c();
 	}
 
-	// The race podium's record buttons on Pista07 (NetworkRecords), after a race with this car and best lap.
+	// The podium of a race on Pista07 with this car (the race cut short), its best lap set to this one.
 	static NetworkRecords Podium(int car, string lap)
 	{
-		LoadingManager.nextLevel = null;
-		Game.Start("Loading");
-		Application.loadedLevelName = "Pista07";
 		MainScript.Equipamentos[0] = car;
+		Game.Start("Pista07");
+		((Instanciador)UnityEngine.Object.FindObjectOfType(typeof(Instanciador))).player.Lap = 5;
+		Assert.True(Game.RunUntil(() => Shell.Find<UIButton>("SendRecord") != null, 2));
 		NetworkRecords.bestLap = lap;
-		NetworkRecords n = new GameObject("podium").AddComponent<NetworkRecords>();
-		n.sendRecordBtn = Build.Button(n.transform, n, "SendRecord").gameObject;
-		Build.Button(n.transform, n, "ViewRecord");
-		Shell.Frame();
-		return n;
+		return (NetworkRecords)UnityEngine.Object.FindObjectOfType(typeof(NetworkRecords));
 	}
 
 	static void Send(int car, string lap)
@@ -173,6 +169,23 @@ public class RecordsTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ARecordsBrowserOpensATracksLeaderboardAndBackReturnsToIt()
+	{
+		Game.Start("Menu");
+		Game.Do("panel RECORDS", "tap RecordsAdvanced");
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "TrackRecordsSelectionAdvanced", 1));
+		Shell.Run(0.1f);
+		Assert.DoesNotContain("button run", Shell.Show());
+		Game.Do("tap next", "tap ViewRecords");
+		Assert.True(Until(() => Application.loadedLevelName == "Records"));
+		Assert.Equal("Pista07", NetworkRecordsView.trackName);
+		Shell.Run(0.1f);
+		Game.Do("tap Back");
+		Assert.True(Until(() => Application.loadedLevelName == "TrackRecordsSelectionAdvanced"));
+		Assert.Equal(1, TrackLoad.numerodapista);
+	}
+
+	[Fact]
 	public void WithTheServerStoppedTheWaitingMessageTurnsIntoTheError()
 	{
 		server.Stop();
@@ -195,10 +208,14 @@ public class RecordsTests : GameTest, IDisposable
 		if (body != null)
 			l.BeginGetContext(a =>
 			{
-				HttpListenerContext c = l.EndGetContext(a);
-				byte[] b = Encoding.UTF8.GetBytes(body);
-				c.Response.OutputStream.Write(b, 0, b.Length);
-				c.Response.Close();
+				try
+				{
+					HttpListenerContext c = l.EndGetContext(a);
+					byte[] b = Encoding.UTF8.GetBytes(body);
+					c.Response.OutputStream.Write(b, 0, b.Length);
+					c.Response.Close();
+				}
+				catch (Exception) { }	// stopped before any request came
 			}, null);
 		return l;
 	}
