@@ -37,7 +37,7 @@ namespace UnityEngine
 		// One fixed step: forces into velocity, drag, velocity into motion.
 		internal void Step(float dt)
 		{
-			if (isKinematic) { force = torque = Vector3.zero; return; }
+			if (isKinematic) { force = torque = velocity = angularVelocity = Vector3.zero; return; }
 			velocity += force / mass * dt;
 			velocity *= Mathf.Clamp01(1 - drag * dt);
 			if (!freezeRotation) angularVelocity += torque / mass * dt;
