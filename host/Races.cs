@@ -26,31 +26,47 @@ public static partial class Scenes
 	// A track selection: the preview of each layout of the category turning under its camera.
 	static void Selecao(int primeira, bool medalhas)
 	{
-		Transform centro = Build.Obj("centro").transform;
-		Build.Cam("Main Camera", new Vector3(0, 250, -250), centro).transform.LookAt(centro);
-		Transform ui = Build.Obj("UI").transform;
-		TrackLoad t = Build.Add<TrackLoad>(Build.Obj("TrackLoad"), s =>
-		{
-			s.Paidetodos = Build.Obj("Paidetodos");
-			s.pecas = Tracks.Pecas();
-			s.pecascolocadas = new GameObject[100];
-			s.Pistas = Tracks.Categoria(primeira);
-			s.largadapivo = Build.Obj("largadapivo").transform;
-			s.centro = centro;
-			s.GeraPista = true;
-		});
-		t.setas = Build.Obj("setas", ui);
-		Build.Button(t.setas.transform, t, "next");
-		Build.Button(t.setas.transform, t, "prev");
-		Build.Buttons(ui, t, "back", "ViewRecords");
-		t.botaoRace = Build.Button(ui, t, "run", "RACE").gameObject;
+		Transform ui;
+		TrackLoad t = Seletor<TrackLoad>(out ui);
+		t.Pistas = Tracks.Categoria(primeira);
+		Build.Button(ui, t, "ViewRecords");
 		t.bestTime = Build.Label(ui, "best time");
 		if (!medalhas) return;
 		t.lockedText = Build.Label(ui, "locked", "LOCKED").gameObject;
+		t.moedas = Medalhas(ui);
+	}
+
+	// What the career's and the player's track selections share: the camera over the turning
+	// centro, the script (TrackLoad or PlayerTrackLoad, whose preview fields have the same names)
+	// building its first preview at the first frame, the arrows, back and Race.
+	static T Seletor<T>(out Transform ui) where T : MonoBehaviour
+	{
+		Transform centro = Build.Obj("centro").transform;
+		Build.Cam("Main Camera", new Vector3(0, 250, -250), centro).transform.LookAt(centro);
+		ui = Build.Obj("UI").transform;
+		T t = Build.Obj(typeof(T).Name).AddComponent<T>();
+		dynamic s = t;
+		s.Paidetodos = Build.Obj("Paidetodos");
+		s.pecas = Tracks.Pecas();
+		s.pecascolocadas = new GameObject[100];
+		s.largadapivo = Build.Obj("largadapivo").transform;
+		s.centro = centro;
+		s.GeraPista = true;
+		GameObject setas = Build.Obj("setas", ui);
+		Build.Buttons(setas.transform, t, "next", "prev");
+		s.setas = setas;
+		Build.Button(ui, t, "back");
+		s.botaoRace = Build.Button(ui, t, "run", "RACE").gameObject;
+		return t;
+	}
+
+	static GameObject[] Medalhas(Transform ui)
+	{
 		Transform moedas = Build.Obj("medals", ui).transform;
-		t.moedas = new GameObject[4];
 		string[] nomes = { "gold", "silver", "bronze", "no medal" };
-		for (int i = 0; i < 4; i++) t.moedas[i] = Build.Label(moedas, "medal", nomes[i]).gameObject;
+		GameObject[] m = new GameObject[4];
+		for (int i = 0; i < 4; i++) m[i] = Build.Label(moedas, "medal", nomes[i]).gameObject;
+		return m;
 	}
 
 	// A race on the layout given, or, with none, on the player's track (PistaPlayerEd).
