@@ -8,27 +8,17 @@ public static class Cars
 	static GameObject[] prefabs, network;
 
 	// The race cars: body, wheel mounts, and the `train` that follows the slot.
-	public static GameObject[] Prefabs()
-	{
-		if (prefabs == null)
-		{
-			RegisterResources();
-			prefabs = new GameObject[Nomes.Length];
-			for (int i = 0; i < Nomes.Length; i++) prefabs[i] = UnityEngine.Prefabs.Keep(Make(Nomes[i], i, false));
-		}
-		return prefabs;
-	}
+	public static GameObject[] Prefabs() { return prefabs ?? (prefabs = Todos(false)); }
 
 	// The same cars with a NetworkView that observes their Transform, for the multiplayer.
-	public static GameObject[] NetworkPrefabs()
+	public static GameObject[] NetworkPrefabs() { return network ?? (network = Todos(true)); }
+
+	static GameObject[] Todos(bool rede)
 	{
-		if (network == null)
-		{
-			RegisterResources();
-			network = new GameObject[Nomes.Length];
-			for (int i = 0; i < Nomes.Length; i++) network[i] = UnityEngine.Prefabs.Keep(Make(Nomes[i], i, true));
-		}
-		return network;
+		RegisterResources();
+		GameObject[] carros = new GameObject[Nomes.Length];
+		for (int i = 0; i < Nomes.Length; i++) carros[i] = UnityEngine.Prefabs.Keep(Make(Nomes[i], i, rede));
+		return carros;
 	}
 
 	static GameObject Make(string nome, int i, bool rede)
