@@ -567,6 +567,7 @@ public class TrackEditor : MonoBehaviour
 			{
 				index++;
 			}
+			ultimo = index;
 			controles.SetActiveRecursively(true);
 			GuiPecas.transform.localPosition = new Vector3(GuiPecas.transform.localPosition.x, GuiPecas.transform.localPosition.y, -12f);
 			modeText.Text = "BUILD MODE";
