@@ -64,10 +64,14 @@ public class RecordsServer
 				}
 			}
 			catch (Exception) { reply = null; }	// a form without the fields a row needs
-			c.Response.StatusCode = reply == null ? 400 : 200;
-			byte[] b = Encoding.UTF8.GetBytes(reply ?? "bad request");
-			c.Response.OutputStream.Write(b, 0, b.Length);
-			c.Response.Close();
+			try
+			{
+				c.Response.StatusCode = reply == null ? 400 : 200;
+				byte[] b = Encoding.UTF8.GetBytes(reply ?? "bad request");
+				c.Response.OutputStream.Write(b, 0, b.Length);
+				c.Response.Close();
+			}
+			catch (Exception) { }	// stopped, or the client gone, mid-reply
 		}
 	}
 
