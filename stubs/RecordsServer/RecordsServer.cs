@@ -49,9 +49,10 @@ public class RecordsServer
 			HttpListenerContext c;
 			try { c = listener.GetContext(); }
 			catch (Exception) { return; }
-			string body = new StreamReader(c.Request.InputStream).ReadToEnd(), path = c.Request.Url.AbsolutePath, reply = null;
+			string path = c.Request.Url.AbsolutePath, reply = null;
 			try
 			{
+				string body = new StreamReader(c.Request.InputStream).ReadToEnd();
 				if (path.EndsWith("/smLeaderboard.php")) reply = Leaderboard(Form(body));
 				else if (path.Contains("/addscore"))
 				{
