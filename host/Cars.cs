@@ -54,8 +54,12 @@ public static class Cars
 		ConfigurableJoint trilho = Build.Add<ConfigurableJoint>(train, j => j.connectedBody = car.rigidbody);
 		GameObject cube = Build.Art("cube", train.transform);
 		acel.thiswayfolow = Build.Add<WayFolow>(train, w => { w.acel = acel; w.Chassi = car; w.cube = cube; w.trilho = trilho; w.folga = 1.2f; w.folgareslot = 2f; });
+		// InstanciadorNetwork makes only this peer's car: it is driven by the HUD.
 		if (rede)
+		{
+			acel.player = true;
 			Build.Add<NetworkView>(car, v => v.observed = car.transform);
+		}
 		return car;
 	}
 

@@ -58,46 +58,17 @@ public static partial class Scenes
 	{
 		Cars.RegisterResources();
 		GameObject largada = Tracks.Largada(Vector3.zero);
-		TrackEd semente = Build.Add<TrackEd>(Build.Obj("semente"), s =>
-		{
-			s.Paidetodos = Build.Obj("Paidetodos");
-			s.pecas = Tracks.Pecas();
-			s.pecascolocadas = new GameObject[100];
-			s.largada = largada;
-			if (layout != null) { s.pistavec = layout; s.GeraPista = true; }
-		});
+		TrackEd semente = Semente<TrackEd>(largada);
+		if (layout != null) { semente.pistavec = layout; semente.GeraPista = true; }
 
-		Camera cam = Build.Cam("Main Camera", new Vector3(0, 40, -40));
-		FolowCar folow = Build.Add<FolowCar>(cam.gameObject, f =>
-		{
-			f.distancia = new[] { new Vector3(0, 8, -16), new Vector3(0, 6, -12), new Vector3(0, 90, -10), new Vector3(0, 12, -30) };
-			f.delay = 2; f.delaylook = 4; f.ffactor = 10;
-		});
-		GameObject podium = Build.Art("Podium", null, new Vector3(-60, 0, 20));
-		string[] lugares = { "First", "Second", "Tird", "Forth" };
-		for (int i = 0; i < 4; i++) Build.Obj(lugares[i], podium.transform, new Vector3(i * 4 - 6, 3 - i, 0));
+		FolowCar folow = CameraEPodio();
 
 		// The HUD: its three panels, the throttle, the camera buttons, the podium's payout.
 		UIPanelManager manager = Build.Panels("HUD panels", null, "HUD", "TELA PAUSE", "TELA PODIUM");
 		Transform hud = Build.Panel(manager, "HUD"), pausa = Build.Panel(manager, "TELA PAUSE"), fim = Build.Panel(manager, "TELA PODIUM");
-		HUDController h = Build.Add<HUDController>(Build.Obj("HUDController"), c => { c.cam = folow; c.manager = manager; });
-		GameObject pai = Build.Obj("controls", hud);
-		h.pai = pai;
-		h.acelerador = Build.Slider(pai.transform, "throttle");
-		h.velocimeterdigi = Build.Slider(pai.transform, "speed");
-		h.volante = Build.Slider(pai.transform, "wheel");
-		h.volantinho = Build.Obj("volantinho", pai.transform).transform;
-		h.Dpad = Build.Obj("Dpad", pai.transform);
-		h.menuTemp = Build.Button(pai.transform, h, "Reslot", "RESLOT");
-		h.Nitro = Build.Label(pai.transform, "Nitro");
-		h.Lap = Build.Label(pai.transform, "Lap");
-		h.Position = Build.Label(pai.transform, "Position");
-		h.TotalTime = Build.Label(pai.transform, "TotalTime");
-		h.BestLap = Build.Label(pai.transform, "BestLap");
-		h.CurrLap = Build.Label(pai.transform, "CurrLap");
+		HUDController h = Painel(manager, folow);
 		Build.Radios(pausa, "camera", h, "ChangeCam0", "ChangeCam1", "ChangeCam2");
 		Build.Buttons(pausa, h, "UnPause", "Restart", "Quit");
-		h.BestLapFim = Build.Label(fim, "BestLapFim");
 		h.moedasGanhasPosicao = Build.Label(fim, "coins for the place");
 		h.moedasGanhasRecord = Build.Label(fim, "coins for the record");
 		h.moedasGanhasTotal = Build.Label(Build.Obj("coins", fim).transform, "coins earned");
@@ -111,26 +82,7 @@ public static partial class Scenes
 			Build.Add<PistaPlayerEd>(Build.Obj("PistaPlayerEd"), p => { p.semente = semente; p.botaoSendRecords = rede.sendRecordBtn; p.botaoViewRecords = ver; });
 
 		// The grid, the lanes' first waypoints, the countdown.
-		GameObject inst = Build.Obj("Instanciador");
-		Build.Sound(inst, "beep", 0.3f, false, false);
-		Build.Add<Instanciador>(inst, s =>
-		{
-			s.carros = Cars.Prefabs();
-			s.posicoes = new GameObject[4];
-			s.Waypoints = new GameObject[4];
-			for (int j = 0; j < 4; j++)
-			{
-				s.posicoes[j] = Build.Obj("grid" + j, null, new Vector3(Tracks.Faixas[j], 0, 16 + (j % 2) * 4));
-				s.Waypoints[j] = largada.transform.Find("W" + (j + 1) + "u").gameObject;
-			}
-			s.ingamecars = new GameObject[4];
-			s.OficialT = new OficialTimer[4];
-			s.HUD = h;
-			s.Cam = folow;
-			s.Beep = s.audio;
-			s.passby = 3;
-		});
-		inst.AddComponent<PositionControl>();
+		Grelha<Instanciador>(largada, Cars.Prefabs(), h, folow);
 
 		// Dressing: screen placement of the HUD, and the start lights that go after the countdown.
 		GameObject caixa = Build.Obj("position box", hud);
@@ -140,5 +92,77 @@ public static partial class Scenes
 		Build.Add<TimeDestroy>(Build.Art("start lights"), t => t.TimeToDestroy = 40);
 		WatchSoundAndFade();
 		Watch(() => "camera mode " + folow.cameran);
+	}
+
+	// The track builder `semente` (TrackEd, or the multiplayer's TrackEdNetwork, whose fields are named
+	// alike): the pieces, room for a hundred of them under Paidetodos, the start largada.
+	static T Semente<T>(GameObject largada) where T : MonoBehaviour
+	{
+		T s = Build.Obj("semente").AddComponent<T>();
+		Campos(s, "Paidetodos", Build.Obj("Paidetodos"), "pecas", Tracks.Pecas(), "pecascolocadas", new GameObject[100], "largada", largada);
+		return s;
+	}
+
+	// The object Instanciador (Instanciador, or the multiplayer's InstanciadorNetwork, whose fields
+	// are named alike): the cars, the grid spots across the start, each lane's first waypoint, the
+	// HUD, camera and countdown beep; and PositionControl.
+	static T Grelha<T>(GameObject largada, GameObject[] carros, HUDController h, FolowCar folow) where T : MonoBehaviour
+	{
+		GameObject inst = Build.Obj("Instanciador");
+		Build.Sound(inst, "beep", 0.3f, false, false);
+		T s = inst.AddComponent<T>();
+		GameObject[] posicoes = new GameObject[4], waypoints = new GameObject[4];
+		for (int j = 0; j < 4; j++)
+		{
+			posicoes[j] = Build.Obj("grid" + j, null, new Vector3(Tracks.Faixas[j], 0, 16 + (j % 2) * 4));
+			waypoints[j] = largada.transform.Find("W" + (j + 1) + "u").gameObject;
+		}
+		Campos(s, "carros", carros, "posicoes", posicoes, "Waypoints", waypoints, "ingamecars", new GameObject[4], "OficialT", new OficialTimer[4],
+			"HUD", h, "Cam", folow, "Beep", inst.audio, "passby", 3);
+		inst.AddComponent<PositionControl>();
+		return s;
+	}
+
+	// Sets a script's public fields, given as name, value, name, value...
+	static void Campos(object script, params object[] pares)
+	{
+		for (int i = 0; i < pares.Length; i += 2) script.GetType().GetField((string)pares[i]).SetValue(script, pares[i + 1]);
+	}
+
+	// The chase camera and the podium with its four places, shared with the multiplayer.
+	static FolowCar CameraEPodio()
+	{
+		Camera cam = Build.Cam("Main Camera", new Vector3(0, 40, -40));
+		FolowCar folow = Build.Add<FolowCar>(cam.gameObject, f =>
+		{
+			f.distancia = new[] { new Vector3(0, 8, -16), new Vector3(0, 6, -12), new Vector3(0, 90, -10), new Vector3(0, 12, -30) };
+			f.delay = 2; f.delaylook = 4; f.ffactor = 10;
+		});
+		GameObject podium = Build.Art("Podium", null, new Vector3(-60, 0, 20));
+		string[] lugares = { "First", "Second", "Tird", "Forth" };
+		for (int i = 0; i < 4; i++) Build.Obj(lugares[i], podium.transform, new Vector3(i * 4 - 6, 3 - i, 0));
+		return folow;
+	}
+
+	// The HUDController with its controls on the manager's panel HUD and the best lap on TELA PODIUM.
+	static HUDController Painel(UIPanelManager manager, FolowCar folow)
+	{
+		HUDController h = Build.Add<HUDController>(Build.Obj("HUDController"), c => { c.cam = folow; c.manager = manager; });
+		GameObject pai = Build.Obj("controls", Build.Panel(manager, "HUD"));
+		h.pai = pai;
+		h.acelerador = Build.Slider(pai.transform, "throttle");
+		h.velocimeterdigi = Build.Slider(pai.transform, "speed");
+		h.volante = Build.Slider(pai.transform, "wheel");
+		h.volantinho = Build.Obj("volantinho", pai.transform).transform;
+		h.Dpad = Build.Obj("Dpad", pai.transform);
+		h.menuTemp = Build.Button(pai.transform, h, "Reslot", "RESLOT");
+		h.Nitro = Build.Label(pai.transform, "Nitro");
+		h.Lap = Build.Label(pai.transform, "Lap");
+		h.Position = Build.Label(pai.transform, "Position");
+		h.TotalTime = Build.Label(pai.transform, "TotalTime");
+		h.BestLap = Build.Label(pai.transform, "BestLap");
+		h.CurrLap = Build.Label(pai.transform, "CurrLap");
+		h.BestLapFim = Build.Label(Build.Panel(manager, "TELA PODIUM"), "BestLapFim");
+		return h;
 	}
 }

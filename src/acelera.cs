@@ -47,6 +47,9 @@ public class acelera : MonoBehaviour
 	
 	void Start ()
 	{
+		// A network copy of another peer's car only shows where its owner drives it.
+		if(networkView && !networkView.isMine)
+			onlinemode = true;
 		// Only the player reads upgrade slots from MainScript, as Car does.
 		if(player)
 		{

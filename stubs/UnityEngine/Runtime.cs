@@ -253,8 +253,11 @@ namespace UnityEngine
 	// Prefabs: objects kept out of the scene, copied by Instantiate.
 	public static class Prefabs
 	{
+		// Every prefab kept, for the network stand-in to find one by name.
+		internal static readonly List<GameObject> kept = new List<GameObject>();
 		public static GameObject Keep(GameObject g)
 		{
+			kept.Add(g);
 			foreach (Transform t in g.GetComponentsInChildren<Transform>(true))
 			{
 				t.gameObject.prefab = true;
