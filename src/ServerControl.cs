@@ -206,7 +206,7 @@ public class ServerControl : MonoBehaviour {
 		}
 	}
 	void LoadConfirm(){
-		string key = (string)((IEZDragDrop)listaDePistas.SelectedItem).Data;
+		string key = (string)((IEZDragDrop)listaDePistas.SelectedItem).Data + "_track";
 
 		if( semente.CarregaPistaString( key) ){
 			semente.GeraPista = true;
