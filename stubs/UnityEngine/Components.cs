@@ -34,8 +34,6 @@ namespace UnityEngine
 		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float v) { }
 	}
 
 	public class AudioListener : Behaviour
@@ -73,9 +71,7 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { return playing == name; }
 		public bool Play() { playing = "default"; return true; }
 		public bool Play(string name) { playing = name; this[name].enabled = true; return true; }
-		public void CrossFade(string name) { Play(name); }
 		public void Stop() { playing = null; }
-		public void Rewind(string name) { this[name].time = 0; }
 	}
 
 	public class Camera : Behaviour
@@ -130,7 +126,6 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Material() { }
 		public Material(Material m) { if (m != null) { color = m.color; mainTexture = m.mainTexture; } }
-		public void SetColor(string prop, Color c) { color = c; }
 	}
 
 	public class Renderer : Component
@@ -147,14 +142,9 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 
-	public class Mesh : Object { }
-	public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
-
 	public class ParticleEmitter : Component
 	{
 		public bool emit;
 		public float minEmission, maxEmission;
 	}
-
-	public class Light : Behaviour { public float intensity = 1; public Color color = Color.white; }
 }

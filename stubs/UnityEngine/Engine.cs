@@ -13,21 +13,16 @@ namespace UnityEngine
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly List<Object> toDestroy = new List<Object>();
 		static readonly List<KeyValuePair<float, Object>> timedDestroy = new List<KeyValuePair<float, Object>>();
-		static readonly List<Scheduled> scheduled = new List<Scheduled>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static string pendingLevel;
 		internal static bool inFixedUpdate;
 		internal static float fixedAccumulator;
 		public static bool QuitRequested;
-		// Called once per fixed step after the scripts' FixedUpdate: the physics and network stand-ins.
-		public static event Action FixedStep;
 		// Called at the top of each frame: the network stand-in handles its messages here.
 		public static event Action FrameStart;
 		// What the host reports for a scene it does not have.
 		static readonly HashSet<string> missing = new HashSet<string>();
 		public static Action<string> MissingScene = n => { if (missing.Add(n)) Debug.Log("The host has no scene " + n); };
-
-		class Scheduled { public MonoBehaviour target; public string method; public float at, repeat; }
 
 		public static void RegisterScene(string name, Action builder)
 		{
@@ -88,11 +83,9 @@ namespace UnityEngine
 					inFixedUpdate = true;
 					Broadcast("FixedUpdate");
 					Physics.Step();
-					if (FixedStep != null) FixedStep();
 					inFixedUpdate = false;
 				}
 			}
-			RunScheduled();
 			Broadcast("Update");
 			Broadcast("LateUpdate");
 			GUI.BeginFrame();
@@ -143,22 +136,6 @@ namespace UnityEngine
 			toDestroy.Clear();
 			if (pendingLevel != null) LoadScene(pendingLevel);
 		}
-
-		static void RunScheduled()
-		{
-			foreach (Scheduled s in scheduled.ToArray())
-			{
-				if (s.at > Time.time) continue;
-				if (!s.target) { scheduled.Remove(s); continue; }
-				if (s.repeat > 0) s.at += s.repeat; else scheduled.Remove(s);
-				Call(s.target, s.method);
-			}
-		}
-		internal static void Schedule(MonoBehaviour b, string method, float delay, float repeat)
-		{
-			scheduled.Add(new Scheduled { target = b, method = method, at = Time.time + delay, repeat = repeat });
-		}
-		internal static void CancelSchedule(MonoBehaviour b) { scheduled.RemoveAll(s => s.target == b); }
 
 		internal static void DestroyLater(Object o) { if (!ReferenceEquals(o, null)) toDestroy.Add(o); }
 		internal static void DestroyAfter(Object o, float t) { timedDestroy.Add(new KeyValuePair<float, Object>(Time.time + t, o)); }
@@ -235,7 +212,6 @@ namespace UnityEngine
 			Objects.Clear();
 			toDestroy.Clear();
 			timedDestroy.Clear();
-			scheduled.Clear();
 			pendingLevel = null;
 			QuitRequested = false;
 			fixedAccumulator = 0;

@@ -182,13 +182,6 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour) Engine.Call(c, method, value);
 		}
-		public void BroadcastMessage(string method, object value)
-		{
-			SendMessage(method, value);
-			foreach (Transform child in transform) child.gameObject.BroadcastMessage(method, value);
-		}
-
-		public bool CompareTag(string t) { return tagName == t; }
 
 		// Active objects only; a path "/root/child" or "parent/child" walks down from a root object.
 		public static GameObject Find(string name)
@@ -248,8 +241,6 @@ namespace UnityEngine
 		public void SendMessage(string method) { owner.SendMessage(method); }
 		public void SendMessage(string method, object value) { owner.SendMessage(method, value); }
 		public void SendMessage(string method, object value, SendMessageOptions o) { owner.SendMessage(method, value, o); }
-		public void BroadcastMessage(string method, object value) { owner.BroadcastMessage(method, value); }
-		public bool CompareTag(string t) { return owner.CompareTag(t); }
 	}
 
 	public class Behaviour : Component
@@ -272,15 +263,9 @@ namespace UnityEngine
 	{
 		public bool useGUILayout = true;
 		public static void print(object message) { Debug.Log(message); }
-		public void Invoke(string method, float time) { Engine.Schedule(this, method, time, -1); }
-		public void InvokeRepeating(string method, float time, float repeat) { Engine.Schedule(this, method, time, repeat); }
-		public void CancelInvoke() { Engine.CancelSchedule(this); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
 }

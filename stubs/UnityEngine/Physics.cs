@@ -31,8 +31,6 @@ namespace UnityEngine
 		public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z)); }
 		public void AddTorque(Vector3 t) { torque += t; }
 		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
 		// One fixed step: forces into velocity, drag, velocity into motion.
 		internal void Step(float dt)
@@ -83,9 +81,6 @@ namespace UnityEngine
 		}
 	}
 	public class BoxCollider : Collider { }
-	public class MeshCollider : Collider { }
-	public class SphereCollider : Collider { public float radius = 0.5f; }
-	public class CapsuleCollider : Collider { public float radius = 0.5f, height = 2; }
 
 	public struct Bounds
 	{
@@ -94,13 +89,6 @@ namespace UnityEngine
 		public Vector3 extents { get { return size / 2; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public void Encapsulate(Bounds b)
-		{
-			Vector3 lo = new Vector3(Mathf.Min(min.x, b.min.x), Mathf.Min(min.y, b.min.y), Mathf.Min(min.z, b.min.z));
-			Vector3 hi = new Vector3(Mathf.Max(max.x, b.max.x), Mathf.Max(max.y, b.max.y), Mathf.Max(max.z, b.max.z));
-			center = (lo + hi) / 2;
-			size = hi - lo;
-		}
 	}
 
 	public struct RaycastHit

@@ -33,11 +33,9 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static string loadedLevelName = "";
 		public static int loadedLevel;
-		public static bool isEditor { get { return false; } }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index)); }
 		public static void Quit() { Engine.QuitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	public enum KeyCode
@@ -120,7 +118,6 @@ namespace UnityEngine
 			KeyCode k;
 			return System.Enum.TryParse(name, true, out k) ? k : KeyCode.None;
 		}
-		public static bool GetKeyUp(KeyCode k) { return false; }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 	}
 
@@ -137,7 +134,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
 	}
 
 	public static class Gizmos
@@ -145,7 +141,6 @@ namespace UnityEngine
 		public static Color color;
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 
 	// Every change is written through to one plain text file, a "key<TAB>type<TAB>value" line each.
@@ -225,7 +220,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float d) { object v; return Values.TryGetValue(key, out v) && v is float ? (float)v : d; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string d) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : d; }
-		public static void Save(bool unused) { }
 	}
 
 	// What the host registered under a path; art is a blank placeholder.
