@@ -19,15 +19,6 @@ public class EditorTests : GameTest
 		Shell.Run(0.1f);
 	}
 
-	// What the screen shows: every text given, none of those after a "!".
-	static void Ve(params string[] textos)
-	{
-		string tela = Shell.Show();
-		foreach (string t in textos)
-			if (t.StartsWith("!")) Assert.DoesNotContain(t.Substring(1), tela);
-			else Assert.Contains(t, tela);
-	}
-
 	static void Salva(string nome)
 	{
 		Game.Do("tap LoadSaveDialog", "tap SaveDialog", "type name " + nome, "tap SaveConfirm");
@@ -40,11 +31,11 @@ public class EditorTests : GameTest
 		Game.Do("tap Editore");
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Editor", 1));
 		Shell.Run(0.2f);
-		Ve("track 0, editing slot 0", "label mode: BUILD MODE", "arrows yellow");
+		Game.Shows("track 0, editing slot 0", "label mode: BUILD MODE", "arrows yellow");
 		Game.Do("tap SelecionaPeca_2");
-		Ve("selector on SelecionaPeca_2");
+		Game.Shows("selector on SelecionaPeca_2");
 		Game.Do("tap PecaAnterior", "tap SelecionaPeca_3");
-		Ve("panel pecas: PIECES 4", "track 17, editing slot 0");
+		Game.Shows("panel pecas: PIECES 4", "track 17, editing slot 0");
 	}
 
 	[Fact]
@@ -52,12 +43,12 @@ public class EditorTests : GameTest
 	{
 		Game.Start("Editor");
 		Game.Do("tap Avancar", "tap Avancar");
-		Ve("track 0|0|0, editing slot 2");
+		Game.Shows("track 0|0|0, editing slot 2");
 		Game.Do("tap Voltar");
-		Ve("track 0|0, editing slot 1");
+		Game.Shows("track 0|0, editing slot 1");
 		Game.Do("tap PecaAnterior", "tap SelecionaPeca_0", "tap Avancar");
 		Assert.Equal("ERROR", Panel());
-		Ve("track 0|9, editing slot 1");
+		Game.Shows("track 0|9, editing slot 1");
 	}
 
 	[Fact]
@@ -66,16 +57,16 @@ public class EditorTests : GameTest
 		Game.Start("Editor");
 		Game.Do("tap SelecionaPeca_0", "tap Avancar", "tap Avancar", "tap Avancar", "tap Avancar");
 		Shell.Run(0.1f);
-		Ve("!closeTrack");
+		Game.Shows("!closeTrack");
 		Game.Do("tap Voltar", "tap Voltar", "tap Voltar", "tap Voltar");
 		Laco();
-		Ve("button closeTrack");
+		Game.Shows("button closeTrack");
 		Game.Do("tap closeTrack");
-		Ve("track 1|1|0|0|1|1|10, editing slot 6", "label mode: VIEW MODE", "button StartTest", "!ProximoModo");
+		Game.Shows("track 1|1|0|0|1|1|10, editing slot 6", "label mode: VIEW MODE", "button StartTest", "!ProximoModo");
 		Engine.Call(Ed(), "ProximoModo");
-		Ve("label mode: VIEW MODE");
+		Game.Shows("label mode: VIEW MODE");
 		Game.Do("tap reopenTrack");
-		Ve("track 1|1|0|0|1|1|1, editing slot 6", "label mode: BUILD MODE", "!StartTest");
+		Game.Shows("track 1|1|0|0|1|1|1, editing slot 6", "label mode: BUILD MODE", "!StartTest");
 	}
 
 	[Fact]
@@ -83,15 +74,15 @@ public class EditorTests : GameTest
 	{
 		Game.Start("Editor");
 		Game.Do("tap SelecionaPeca_0", "tap Avancar", "tap ProximaPeca", "tap ProximaPeca", "tap SelecionaPeca_0", "tap ProximoModo");
-		Ve("label mode: MODIFY MODE");
+		Game.Shows("label mode: MODIFY MODE");
 		Game.Do("tap Voltar");
-		Ve("track 1|0, editing slot 0", "panel pecas: PIECES 1", "arrows green");
+		Game.Shows("track 1|0, editing slot 0", "panel pecas: PIECES 1", "arrows green");
 		Game.Do("tap Avancar", "tap Avancar");
-		Ve("track 1|0, editing slot 1", "panel pecas: PIECES 3");
+		Game.Shows("track 1|0, editing slot 1", "panel pecas: PIECES 3");
 		Game.Do("tap ProximoModo");
-		Ve("label mode: VIEW MODE", "!Avancar", "!SelecionaPeca");
+		Game.Shows("label mode: VIEW MODE", "!Avancar", "!SelecionaPeca");
 		Game.Do("tap ProximoModo");
-		Ve("label mode: BUILD MODE");
+		Game.Shows("label mode: BUILD MODE");
 	}
 
 	[Fact]
@@ -119,7 +110,7 @@ public class EditorTests : GameTest
 		Game.Start("Editor");
 		Laco();
 		Game.Do("tap closeTrack", "tap LoadSaveDialog", "tap SaveDialog");
-		Ve("field name: NewTrack1");
+		Game.Shows("field name: NewTrack1");
 		Game.Do("type name MINE", "tap SaveConfirm");
 		Assert.Equal("1|1|0|0|1|1|10", PlayerPrefs.GetString("MINE_track"));
 		Assert.Equal("MINE", PlayerPrefs.GetString("pistaNomes"));
@@ -145,16 +136,16 @@ public class EditorTests : GameTest
 		UIScrollList lista = GameObject.Find("listaDePistas").GetComponent<UIScrollList>();
 		Assert.Equal("B", lista.GetItem(0).Text);
 		Game.Do("select listaDePistas 1", "tap LoadConfirmDialog");
-		Ve("LOAD TRACK A?");
+		Game.Shows("LOAD TRACK A?");
 		Game.Do("tap LoadConfirm");
-		Ve("track 1|1|0|0|1|1|10", "label mode: VIEW MODE", "button reopenTrack");
+		Game.Shows("track 1|1|0|0|1|1|10", "label mode: VIEW MODE", "button reopenTrack");
 		// A shorter track, then building on: its last slot is the one checked against the ground.
 		Game.Do("tap LoadSaveDialog", "tap LoadDialog", "select listaDePistas 0", "tap LoadConfirmDialog", "tap LoadConfirm", "tap ProximoModo", "tap Avancar");
-		Ve("track 2|2|2, editing slot 2");
+		Game.Shows("track 2|2|2, editing slot 2");
 		TrackEditor.Pistanome = "A";
 		Game.Start("Editor", true);
 		Shell.Run(0.1f);
-		Ve("label mode: VIEW MODE", "track 1|1|0|0|1|1|10");
+		Game.Shows("label mode: VIEW MODE", "track 1|1|0|0|1|1|10");
 	}
 
 	[Fact]
@@ -191,7 +182,7 @@ public class EditorTests : GameTest
 			Game.Do(passos[i]);
 			Assert.Equal(passos[i + 1], Panel());
 		}
-		Ve("button Avancar");
+		Game.Shows("button Avancar");
 		Game.Do("tap QuitDialog", "tap ConfirmQuit");
 		Assert.Equal("Loading", Application.loadedLevelName);
 		Assert.Equal("Menu", LoadingManager.nextLevel);
@@ -203,13 +194,13 @@ public class EditorTests : GameTest
 		Game.Start("EditorNetwork");
 		Laco(true);
 		Game.Do("tap closeTrack");
-		Ve("track 1|1|0|0|1|1|10");
+		Game.Shows("track 1|1|0|0|1|1|10");
 		Salva("NET");
 		Assert.Equal("1|1|0|0|1|1|10", PlayerPrefs.GetString("NET"));
 		Assert.False(PlayerPrefs.HasKey("NET_track"));
 		Assert.Equal("NET", PlayerPrefs.GetString("pistaNomes"));
 		Game.Do("tap reopenTrack", "tap Voltar", "tap LoadSaveDialog", "tap LoadDialog", "select listaDePistas 0", "tap LoadConfirmDialog", "tap LoadConfirm");
-		Ve("track 1|1|0|0|1|1|10", "button reopenTrack");
+		Game.Shows("track 1|1|0|0|1|1|10", "button reopenTrack");
 		Salva("NET");
 		Assert.Equal("SAVE OVERWRITE", Panel());
 	}

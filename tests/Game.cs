@@ -54,6 +54,18 @@ public static class Game
 		return condition();
 	}
 
+	// The current panel of the scene's (first) panel manager.
+	public static string Panel() { return ((UIPanelManager)UnityEngine.Object.FindObjectOfType(typeof(UIPanelManager))).CurrentPanel.name; }
+
+	// What the screen shows: every text given, none of those after a "!".
+	public static void Shows(params string[] texts)
+	{
+		string screen = Shell.Show();
+		foreach (string t in texts)
+			if (t.StartsWith("!")) Assert.DoesNotContain(t.Substring(1), screen);
+			else Assert.Contains(t, screen);
+	}
+
 	public static void Do(params string[] commands)
 	{
 		foreach (string c in commands)

@@ -22,16 +22,6 @@ public class PlayerTracksTests : GameTest
 		Shell.Run(0.1f);
 	}
 
-	static void Mostra(params string[] linhas)
-	{
-		string tela = Shell.Show();
-		foreach (string l in linhas)
-			if (l.StartsWith("!")) Assert.DoesNotContain(l.Substring(1), tela);
-			else Assert.Contains(l, tela);
-	}
-
-	static string Painel() { return ((UIPanelManager)Object.FindObjectOfType(typeof(UIPanelManager))).CurrentPanel.name; }
-
 	[Fact]
 	public void PlayerShowsTheTracksNewestFirstEachPreviewWithItsBestTimeThenEmptyWithCreate()
 	{
@@ -40,13 +30,13 @@ public class PlayerTracksTests : GameTest
 		PlayerPrefs.SetFloat("C_record", 75.456f);
 		Game.Do("panel RACE");
 		Abre("tap Player");
-		Mostra("label title: C", "label best time: 1:15.45", "preview of 8 pieces", "button run", "button Edit", "!button prev", "!EMPTY", "!button Create");
+		Game.Shows("label title: C", "label best time: 1:15.45", "preview of 8 pieces", "button run", "button Edit", "!button prev", "!EMPTY", "!button Create");
 		Game.Do("tap next");
-		Mostra("label title: A", "label best time: 0:00.00", "preview of 7 pieces", "button prev");
+		Game.Shows("label title: A", "label best time: 0:00.00", "preview of 7 pieces", "button prev");
 		Game.Do("tap next");
-		Mostra("label empty: EMPTY", "button Create", "preview of 0 pieces", "!title", "!button run", "!button Edit", "!button next");
+		Game.Shows("label empty: EMPTY", "button Create", "preview of 0 pieces", "!title", "!button run", "!button Edit", "!button next");
 		Game.Do("tap prev");
-		Mostra("label title: A", "preview of 7 pieces", "button next");
+		Game.Shows("label title: A", "preview of 7 pieces", "button next");
 	}
 
 	[Fact]
@@ -67,12 +57,12 @@ public class PlayerTracksTests : GameTest
 		float record = PlayerPrefs.GetFloat("A_record");
 		Assert.True(record > 0);
 		Assert.Equal(0, MainScript.grana);
-		Mostra("label record: NEW RECORD!", "!coins earned", "!button Next", "!button SendRecord", "!button ViewRecord");
+		Game.Shows("label record: NEW RECORD!", "!coins earned", "!button Next", "!button SendRecord", "!button ViewRecord");
 		Game.Do("tap Quit");
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Menu", 1));
 		Game.Do("panel RACE");
 		Abre("tap Player");
-		Mostra("label best time: " + HTRUtils.FmtTime(record));
+		Game.Shows("label best time: " + HTRUtils.FmtTime(record));
 	}
 
 	[Fact]
@@ -100,16 +90,16 @@ public class PlayerTracksTests : GameTest
 		Game.Do("key Escape");
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Menu", 1));
 		Shell.Run(0.1f);
-		Assert.Equal("RACE", Painel());
+		Assert.Equal("RACE", Game.Panel());
 		Game.Do("panel RECORDS");
 		Abre("tap RecordsPlayer");
-		Mostra("label title: C", "preview of 8 pieces", "!medal", "!best time", "!EMPTY");
+		Game.Shows("label title: C", "preview of 8 pieces", "!medal", "!best time", "!EMPTY");
 		Game.Do("tap next");
-		Mostra("label title: A", "!button next");
+		Game.Shows("label title: A", "!button next");
 		Game.Do("tap back");
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Menu", 1));
 		Shell.Run(0.1f);
-		Assert.Equal("RECORDS", Painel());
+		Assert.Equal("RECORDS", Game.Panel());
 	}
 
 	[Fact]
@@ -127,6 +117,6 @@ public class PlayerTracksTests : GameTest
 		}
 		// With no track saved, EMPTY alone, with no arrows.
 		Game.Start("TrackselectionPlayer");
-		Mostra("label empty: EMPTY", "button Create", "!button next", "!button prev");
+		Game.Shows("label empty: EMPTY", "button Create", "!button next", "!button prev");
 	}
 }
