@@ -38,7 +38,10 @@ public static partial class Scenes
 		GameObject chao = Build.Art("chao", null, new Vector3(0, -1, 0));
 		Build.Add<BoxCollider>(chao, c => { c.center = new Vector3(0, -0.5f, 0); c.size = new Vector3(5000, 1, 5000); });
 
+		// Looking down, as the edit modes leave it (1 to the left of what it looks at): opened
+		// straight into view mode, OrbitCam.Init starts from this rotation.
 		Camera cam = Build.Cam("Main Camera", new Vector3(0, 210, 0));
+		cam.transform.LookAt(Vector3.right);
 		Build.Sound(cam.gameObject, "editor music", 120f, true);
 		OrbitCam orbita = Build.Add<OrbitCam>(cam.gameObject, o => { o.minDistance = 210; o.maxDistance = 510; });
 

@@ -66,7 +66,7 @@ public class PlayerTracksTests : GameTest
 	}
 
 	[Fact]
-	public void EditOpensTheTrackShownInTheEditorAndCreateAnEmptyOne()
+	public void EditOpensTheTrackShownInTheEditorFromAboveAndCreateAnEmptyOne()
 	{
 		Game.Start("TrackselectionPlayer");
 		Salva("A", Tracks.Layouts[0]);
@@ -74,6 +74,13 @@ public class PlayerTracksTests : GameTest
 		Game.Do("tap Edit");
 		Assert.Equal("Editor", LoadingManager.nextLevel);
 		Assert.Equal("A", TrackEditor.Pistanome);
+		// The editor shows it in view mode from above, and a drag orbits above the ground.
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Editor", 1));
+		Shell.Run(2);
+		Assert.True(Camera.main.transform.position.y > 100);
+		Game.Do("hold 400 300", "hold 500 300", "release");
+		Shell.Run(1);
+		Assert.True(Camera.main.transform.position.y > 100);
 		Game.Start("TrackselectionPlayer", true);
 		Game.Do("tap next", "tap Create");
 		Assert.Equal("Editor", LoadingManager.nextLevel);
