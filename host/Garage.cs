@@ -10,8 +10,6 @@ public static partial class Scenes
 
 	static void Garage()
 	{
-		// Started here, not from the menu: the progress the menu would have read.
-		if (Time.time == 0) ReadProgress();
 		Camera cam = Build.Cam("Main Camera", new Vector3(0, 0, -1000));
 		GameObject obj = Build.Obj("Garage");
 		Build.Sound(obj, "garage music", 120f, true);
@@ -96,15 +94,4 @@ public static partial class Scenes
 		Watch(() => Shell.Visible(m.gameObject) ? "arrows" + (setas.arrowPrev.active ? " prev" : "") + (setas.arrowNext.active ? " next" : "") : null);
 		return m;
 	}
-
-	static void ReadProgress()
-	{
-		MainScript.grana = PlayerPrefs.GetInt("grana", 0);
-		MainScript.Carenagem = Saved("Carenagem", 15);
-		MainScript.Chassi = Saved("Chassi", 10);
-		MainScript.Roda = Saved("Roda", 10);
-		MainScript.Motor = Saved("Motor", 10);
-		MainScript.Equipamentos = PlayerPrefs.HasKey("Equipamentos") ? PlayerPrefsX.GetIntArray("Equipamentos") : new int[30];
-	}
-	static bool[] Saved(string key, int size) { return PlayerPrefs.HasKey(key) ? PlayerPrefsX.GetBoolArray(key) : new bool[size]; }
 }

@@ -16,13 +16,6 @@ public static partial class Scenes
 
 	static void Multiplayer()
 	{
-		// Started here, not from the menu: the player's name, placings and car the menu would have read.
-		if (Time.time == 0)
-		{
-			ReadProgress();
-			if (PlayerPrefs.HasKey("Colocacoes")) MainScript.Colocacoes = PlayerPrefsX.GetIntArray("Colocacoes");
-			if (PlayerPrefs.HasKey("playerName")) MainScript.PlayerName = PlayerPrefs.GetString("playerName");
-		}
 		Cars.RegisterResources();
 		GameObject largada = Tracks.Largada(Vector3.zero);
 		TrackEdNetwork semente = Semente<TrackEdNetwork>(largada);

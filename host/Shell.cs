@@ -13,14 +13,36 @@ public static class Shell
 	static int waitFrames;
 	public static bool Waiting { get { return waitFrames > 0; } }
 
-	// A new start of the game at a scene: a fresh engine, the saved PlayerPrefs read again.
+	// A new start of the game at a scene: a fresh engine, the saved PlayerPrefs read again, and
+	// past the menu the progress and settings it would have read.
 	public static void Start(string scene)
 	{
 		Engine.Reset();
 		PlayerPrefs.Reload();
+		if (scene != "Splash" && scene != "Menu") ReadProgress();
 		Scenes.RegisterAll();
 		Engine.LoadScene(scene);
 	}
+
+	// What MenuInicial.Start reads into MainScript, with its defaults where nothing is saved.
+	static void ReadProgress()
+	{
+		MainScript.grana = PlayerPrefs.GetInt("grana", 0);
+		MainScript.volumefx = PlayerPrefs.GetFloat("volumefx", 1);
+		MainScript.volumemusic = PlayerPrefs.GetFloat("volumemusic", 1);
+		MainScript.oponentes = PlayerPrefs.GetInt("oponentes", 3);
+		MainScript.dificuldade = PlayerPrefs.GetInt("dificuldade", 1);
+		MainScript.cameraSec = PlayerPrefs.GetInt("camera", 0);
+		MainScript.Colocacoes = PlayerPrefs.HasKey("Colocacoes") ? PlayerPrefsX.GetIntArray("Colocacoes") : new int[30];
+		MainScript.MelhoresTempos = PlayerPrefs.HasKey("MelhoresTempos") ? PlayerPrefsX.GetFloatArray("MelhoresTempos") : new float[30];
+		MainScript.Carenagem = Saved("Carenagem", 15);
+		MainScript.Chassi = Saved("Chassi", 10);
+		MainScript.Motor = Saved("Motor", 10);
+		MainScript.Roda = Saved("Roda", 10);
+		MainScript.Equipamentos = PlayerPrefs.HasKey("Equipamentos") ? PlayerPrefsX.GetIntArray("Equipamentos") : new int[30];
+		MainScript.PlayerName = PlayerPrefs.GetString("playerName", "PLAYER");
+	}
+	static bool[] Saved(string key, int size) { return PlayerPrefs.HasKey(key) ? PlayerPrefsX.GetBoolArray(key) : new bool[size]; }
 
 	public static void Frame()
 	{

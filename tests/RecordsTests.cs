@@ -19,6 +19,8 @@ public class RecordsTests : GameTest, IDisposable
 	{
 		int port = FreePort();
 		server = new RecordsServer(port, file).Start();
+		// Fresh saved data, which each race reads at its start.
+		Game.Start("FinalDeJogo");
 		Environment.SetEnvironmentVariable("UNITY_WEB_BASE", "http://127.0.0.1:" + port);
 	}
 
@@ -46,11 +48,12 @@ public class RecordsTests : GameTest, IDisposable
 		return c();
 	}
 
-	// The podium of a race on Pista07 with this car (the race cut short), its best lap set to this one.
+	// The podium of a race on Pista07 with this car saved (the race cut short), its best lap set to this one.
 	static NetworkRecords Podium(int car, string lap)
 	{
 		MainScript.Equipamentos[0] = car;
-		Game.Start("Pista07");
+		PlayerPrefsX.SetIntArray("Equipamentos", MainScript.Equipamentos);
+		Game.Start("Pista07", true);
 		((Instanciador)UnityEngine.Object.FindObjectOfType(typeof(Instanciador))).player.Lap = 5;
 		Assert.True(Game.RunUntil(() => Shell.Find<UIButton>("SendRecord") != null, 2));
 		NetworkRecords.bestLap = lap;
@@ -100,7 +103,7 @@ public class RecordsTests : GameTest, IDisposable
 	[Fact]
 	public void SendRecordPostsTheLapTrackCarAndPartsAndItsButtonGoes()
 	{
-		MainScript.PlayerName = "ANA B";
+		PlayerPrefs.SetString("playerName", "ANA B");
 		MainScript.Equipamentos[1] = 2;
 		MainScript.Equipamentos[4] = 3;
 		MainScript.Equipamentos[8] = 1;
@@ -112,7 +115,6 @@ public class RecordsTests : GameTest, IDisposable
 		Record r = (Record)Assert.Single(rows);
 		Assert.Equal(new object[] { "ANA B", "1:03.20", 7, 2, 3, 1, true },
 			new object[] { r.GetName(), r.GetScore(), r.GetCarId(), r.GetChassiId(), r.GetTireId(), r.GetEngineId(), r.IsPlayer() });
-		MainScript.PlayerName = "PLAYER";
 	}
 
 	[Fact]
