@@ -149,10 +149,4 @@ public static partial class Scenes
 		Watch(() => "camera at " + cam.transform.position + (testCam.gameObject.active ? ", test camera at " + testCam.transform.position : ""));
 		WatchSoundAndFade();
 	}
-
-	// Sets public fields of a script by name, in pairs.
-	static void Campos(MonoBehaviour s, params object[] pares)
-	{
-		for (int i = 0; i < pares.Length; i += 2) s.GetType().GetField((string)pares[i]).SetValue(s, pares[i + 1]);
-	}
 }

@@ -10,7 +10,7 @@ public static partial class Scenes
 	// The circuit: two straights and two half-circle bends round the centre; lane 1 is the outer one.
 	public const float CurveRadius = 200, Ground = 7, RideHeight = 10;
 	public static readonly float[] Lanes = { 22.5f, 7.5f, -7.5f, -22.5f };
-	// The pieces after largada, each with its waypoints per lane; reta2 is where the lanes cross.
+	// The pieces after largada, each with its waypoints per lane; reta2's waypoints have Waynext.
 	static readonly string[] pieces = { "reta1", "curva1", "reta2", "curva2", "reta3" };
 	static readonly int[] pieceWays = { 2, 5, 5, 5, 2 };
 	// Waypoints per lane in a lap, and per learned sector of the AI.
@@ -42,10 +42,12 @@ public static partial class Scenes
 		Build.Add<BoxCollider>(arcade, b => b.size = new Vector3(8, 4, 16));
 		Build.Add<ArcadeCar>(arcade, a => a.torque = 10);
 
-		Vector3[] spots = { new Vector3(-250, 0, -200), new Vector3(0, 0, -200), new Vector3(250, 0, -200), new Vector3(450, 0, 0),
-			new Vector3(250, 0, 200), new Vector3(0, 0, 200), new Vector3(-250, 0, 200), new Vector3(-450, 0, 0) };
-		GameObject[] cameras = new GameObject[spots.Length];
-		for (int i = 0; i < spots.Length; i++) cameras[i] = Build.Obj("spot" + i, null, spots[i] + Vector3.up * (Ground + 140));
+		// A camera spot over the middle of the circuit at each waypoint, from largada on: each spot's
+		// view reaches halfway to the next.
+		GameObject[] cameras = new GameObject[WaysPerLap];
+		for (int p = -1, n = 0; p < pieces.Length; p++)
+			for (int m = 0; m < (p < 0 ? 1 : pieceWays[p]); m++, n++)
+				cameras[n] = Build.Obj("spot" + n, null, LanePoint(p < 0 ? "largada" : pieces[p], m, CurveRadius) + Vector3.up * (Ground + 140));
 		CamerasSpertas cut = Build.Add<CamerasSpertas>(cam.gameObject, c => { c.Cameras = cameras; c.CameraMain = cam.gameObject; c.Target = player.gameObject; });
 
 		Watch(() => "camera over " + Flat(cam.transform.position) + " (spot" + cut.cameraativa + ")");
@@ -61,15 +63,27 @@ public static partial class Scenes
 
 	static string Flat(Vector3 p) { return string.Format(CultureInfo.InvariantCulture, "({0:0}, {1:0})", p.x, p.z); }
 
-	// How a wheel car goes, and where its IACar is on the circuit.
+	// How a wheel car goes, where its IACar is on the circuit, and its front and rear wheel meshes.
 	static string Drive(Car c)
 	{
 		int down = 0;
 		foreach (WheelCollider w in new[] { c.w1, c.w2, c.w3, c.w4 }) if (w.isGrounded) down++;
 		IACar a = c.GetComponent<IACar>();
+		Alinhamentoderoda[] malhas = c.GetComponentsInChildren<Alinhamentoderoda>();
 		return string.Format(CultureInfo.InvariantCulture, "{0}: speed {1:0.0}, steer {2:0}, rear wheel rpm {3:0}, wheels on the ground {4}\n"
-			+ "{0}: lane {5}, waypoints passed {6}, niveldaia {7}{8}{9}", c.name, c.velocity, c.w1.steerAngle, c.w3.rpm, down,
-			a.CurrentIATrack, a.Wayspassed, a.niveldaia, a.recover ? ", floating back" : "", a.tolerancia > a.toleranciademanobra ? ", reversing" : "");
+			+ "{0}: lane {5}, waypoints passed {6}, niveldaia {7}{8}{9}\n{0}: front wheel mesh {10}; rear wheel mesh {11}", c.name, c.velocity, c.w1.steerAngle, c.w3.rpm, down,
+			a.CurrentIATrack, a.Wayspassed, a.niveldaia, a.recover ? ", floating back" : "", a.tolerancia > a.toleranciademanobra ? ", reversing" : "",
+			Malha(malhas[0]), Malha(malhas[2]));
+	}
+
+	// A wheel mesh's steer and spin against its collider, and its height.
+	static string Malha(Alinhamentoderoda a)
+	{
+		Quaternion q = Quaternion.Inverse(a.CorrespondingCollider.transform.rotation) * a.Malha.transform.rotation;
+		Vector3 r = q * Vector3.right, f = q * Vector3.forward;
+		float spin = Mathf.Atan2(-f.y, Vector3.Dot(f, Vector3.Cross(r, Vector3.up))) * Mathf.Rad2Deg;
+		return string.Format(CultureInfo.InvariantCulture, "steer {0}, spin {1}, height {2:0.0}", Mathf.RoundToInt(Mathf.Atan2(-r.z, r.x) * Mathf.Rad2Deg),
+			Mathf.RoundToInt(Mathf.Repeat(spin, 360)) % 360, a.Malha.transform.position.y);
 	}
 
 	// The m-th point of a piece on the lane of radius r: straights at z = -r and +r, half-circle
@@ -114,7 +128,7 @@ public static partial class Scenes
 		for (int l = 0; l < 4; l++)
 			for (int i = 0; i < WaysPerLap; i++)
 				lanes[l][i].Proximo = lanes[l][(i + 1) % WaysPerLap].gameObject;
-		// At the crossing a car may take the next waypoint of any lane, its own first.
+		// Waynext on the top straight: the next waypoints of the four lanes, its own lane's first.
 		for (int i = cruza; i < cruza + 5; i++)
 			for (int l = 0; l < 4; l++)
 			{

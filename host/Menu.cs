@@ -42,7 +42,7 @@ public static partial class Scenes
 		m.playerNameInput = Build.Field(Build.Panel(pm, "PROFILE"), "playerNameInput");
 		Build.Button(Build.Panel(pm, "RESETGAME"), m, "Reset");
 
-		m.credits = Build.Art("credits").transform;
+		m.credits = Build.Art("credits", Build.Panel(pm, "CREDITOS")).transform;
 		Build.Add<SetStartPos>(m.credits.gameObject, s => { s.startPos = new Vector3(0, -2000, 0); s.isGlobal = true; });
 		m.MusicaMenu = Build.Sound(Build.Obj("MusicaMenu"), "menu music", 120f, true);
 		m.Fxefect = Build.Sound(Build.Obj("Fxefect"), "effect", 1f, false, false);
@@ -60,7 +60,7 @@ public static partial class Scenes
 
 		Watch(() => string.Format(CultureInfo.InvariantCulture, "music volume {0:0.00}, effects volume {1:0.00}", m.MusicaMenu.volume, m.Fxefect.volume));
 		Watch(() => "coins " + MainScript.grana);
-		Watch(() => "credits " + (m.credits.position == Vector3.zero ? "on screen" : "off screen"));
+		Watch(() => "credits " + (m.credits.position == Vector3.zero && Shell.Visible(m.credits.gameObject) ? "on screen" : "off screen"));
 		Watch(() => "preview turned to " + (int)m.CarroPlayer.transform.rotation.eulerAngles.y + " degrees");
 		foreach (GameObject l in new[] { m.lockAdvanced, m.lockPro })
 		{

@@ -18,7 +18,6 @@ public static partial class Scenes
 		Transform ui;
 		PlayerTrackLoad t = Seletor<PlayerTrackLoad>(out ui);
 		t.Titulo = Build.Label(ui, "title");
-		Watch(() => "preview of " + t.Paidetodos.transform.childCount + " pieces");
 		if (!medalhas) return;
 		t.bestTime = Build.Label(ui, "best time");
 		t.botaoEdit = Build.Button(ui, t, "Edit", "EDIT").gameObject;

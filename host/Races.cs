@@ -30,17 +30,17 @@ public static partial class Scenes
 		TrackLoad t = Seletor<TrackLoad>(out ui, medalhas);
 		t.Pistas = Tracks.Categoria(primeira);
 		GameObject ver = Build.Button(ui, t, "ViewRecords").gameObject;
-		// In a records browser the button the lock governs is ViewRecords.
-		if (!medalhas) t.botaoRace = ver;
+		// In a records browser the button the lock governs is ViewRecords; it shows no best time.
+		if (!medalhas) { t.botaoRace = ver; return; }
 		t.bestTime = Build.Label(ui, "best time");
-		if (!medalhas) return;
 		t.lockedText = Build.Label(ui, "locked", "LOCKED").gameObject;
 		t.moedas = Medalhas(ui);
 	}
 
 	// What the career's and the player's track selections share: the camera over the turning
 	// centro, the script (TrackLoad or PlayerTrackLoad, whose preview fields have the same names)
-	// building its first preview at the first frame, the arrows, back and (unless not) Race.
+	// building its first preview at the first frame, the arrows, back and (unless not) Race; `show`
+	// says how many pieces the preview has.
 	static T Seletor<T>(out Transform ui, bool corrida = true) where T : MonoBehaviour
 	{
 		Transform centro = Build.Obj("centro").transform;
@@ -59,6 +59,7 @@ public static partial class Scenes
 		s.setas = setas;
 		Build.Button(ui, t, "back");
 		if (corrida) s.botaoRace = Build.Button(ui, t, "run", "RACE").gameObject;
+		Watch(() => "preview of " + s.Paidetodos.transform.childCount + " pieces");
 		return t;
 	}
 

@@ -35,9 +35,9 @@ public class FreeDriveTests : GameTest
 	{
 		Game.Start("FreeDrive");
 		IACar player = IA("player car");
-		Game.Do("hold 880 320");
+		Game.Do("hold 640 320");
 		Vector3 alvo = player.PlayerWay.transform.position;
-		Assert.InRange(alvo.x, -152, -146);
+		Assert.InRange(alvo.x, -143, -137);
 		Assert.Contains("held", Shell.Show());
 		Assert.True(Game.RunUntil(() => Vector3.Distance(player.transform.position, alvo) < 20 && player.car.velocity < 1, 10));
 
@@ -72,7 +72,7 @@ public class FreeDriveTests : GameTest
 	public void WheelMeshesSitOnTheGroundUnderTheirCollidersSteeredAndSpinning()
 	{
 		Game.Start("FreeDrive");
-		Game.Do("hold 700 600");
+		Game.Do("hold 420 600");
 		Shell.Run(1);
 		foreach (Alinhamentoderoda a in GameObject.Find("player car").GetComponentsInChildren<Alinhamentoderoda>())
 		{
@@ -86,6 +86,9 @@ public class FreeDriveTests : GameTest
 			Assert.True(w.rpm > 10 && Vector3.Angle(up, malha.up) > 1);
 		}
 		Assert.True(GameObject.Find("player car").GetComponent<Car>().w1.steerAngle < -5);
+		Alinhamentoderoda frente = GameObject.Find("player car/roda FL").GetComponent<Alinhamentoderoda>();
+		Game.Shows("player car: front wheel mesh steer -" + Mathf.RoundToInt(Vector3.Angle(frente.Malha.transform.right, frente.transform.right)) + ", spin ",
+			", height 9.5; rear wheel mesh steer 0, spin ", ", height 9.5\n");
 	}
 
 	[Fact]
@@ -93,11 +96,21 @@ public class FreeDriveTests : GameTest
 	{
 		Game.Start("FreeDrive");
 		CamerasSpertas cut = (CamerasSpertas)Object.FindObjectOfType(typeof(CamerasSpertas));
-		Assert.Equal(cut.Cameras[0].transform.position, Camera.main.transform.position);
+		Assert.Equal(cut.Cameras[19].transform.position, Camera.main.transform.position);
 		cut.Target.transform.position = new Vector3(230, Scenes.RideHeight, 190);
 		Shell.Frame();
-		Assert.Equal(cut.Cameras[4].transform.position, Camera.main.transform.position);
-		Assert.Contains("camera over (250, 200) (spot4)", Shell.Show());
+		Assert.Equal(cut.Cameras[9].transform.position, Camera.main.transform.position);
+		Assert.Contains("camera over (180, 200) (spot9)", Shell.Show());
+		// Halfway between two spots, on the outer lane, the car is on screen.
+		for (int i = 0; i < cut.Cameras.Length; i++)
+		{
+			Vector3 meio = (cut.Cameras[i].transform.position + cut.Cameras[(i + 1) % cut.Cameras.Length].transform.position) / 2;
+			meio.y = 0;
+			cut.Target.transform.position = meio * ((Scenes.CurveRadius + Scenes.Lanes[0]) / Scenes.CurveRadius) + Vector3.up * Scenes.RideHeight;
+			Shell.Frame();
+			Vector3 tela = Camera.main.WorldToScreenPoint(cut.Target.transform.position);
+			Assert.True(tela.x > 0 && tela.x < Screen.width && tela.y > 0 && tela.y < Screen.height, i + ": " + tela);
+		}
 	}
 
 	[Fact]

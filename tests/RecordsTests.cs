@@ -177,7 +177,7 @@ public class RecordsTests : GameTest, IDisposable
 		Game.Do("panel RECORDS", "tap RecordsAdvanced");
 		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "TrackRecordsSelectionAdvanced", 1));
 		Shell.Run(0.1f);
-		Assert.DoesNotContain("button run", Shell.Show());
+		Game.Shows("!button run", "!best time", "preview of 8 pieces");
 		Game.Do("tap next", "tap ViewRecords");
 		Assert.True(Until(() => Application.loadedLevelName == "Records"));
 		Assert.Equal("Pista07", NetworkRecordsView.trackName);

@@ -14,7 +14,7 @@ public static class TapjoyResponseCode
 	public const int AWARD_TAP_POINTS = 16;
 }
 
-public enum TapjoyCompletedStatus { SUCCESSFUL, FAILED, CANCELED }
+public enum TapjoyCompletedStatus { SUCCESSFUL, FAILED }
 
 public class TapjoyManager
 {

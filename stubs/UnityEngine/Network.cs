@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		internal int id;
 		public NetworkPlayer(int id) { this.id = id; }
-		public string ipAddress { get { return "127.0.0.1"; } }
 		public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.id == b.id; }
 		public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a.id != b.id; }
 		public override bool Equals(object o) { return o is NetworkPlayer && ((NetworkPlayer)o).id == id; }
@@ -34,16 +33,14 @@ namespace UnityEngine
 	public struct NetworkMessageInfo
 	{
 		public NetworkPlayer sender;
-		public double timestamp;
 		public NetworkView networkView;
 	}
 
 	public class HostData
 	{
-		public string gameType, gameName, comment;
+		public string gameType, gameName;
 		public string[] ip;
-		public int port, connectedPlayers, playerLimit;
-		public bool useNat, passwordProtected;
+		public int port, playerLimit;
 		public string guid;
 	}
 
@@ -52,7 +49,6 @@ namespace UnityEngine
 		public Component observed;
 		public NetworkStateSynchronization stateSynchronization = NetworkStateSynchronization.ReliableDeltaCompressed;
 		public NetworkViewID viewID;
-		public int group;
 		public bool isMine { get { return viewID.isMine; } }
 		public NetworkPlayer owner { get { return viewID.ownerPlayer; } }
 		public void RPC(string name, RPCMode mode, params object[] args) { NetworkPeer.Rpc(this, name, mode, null, args); }
@@ -83,7 +79,6 @@ namespace UnityEngine
 		public static NetworkPlayer player { get { return new NetworkPlayer(NetworkPeer.MyId); } }
 		public static bool isServer { get { return NetworkPeer.IsServer; } }
 		public static bool isClient { get { return NetworkPeer.IsClient; } }
-		public static NetworkPlayer[] connections { get { return NetworkPeer.Connections; } }
 		public static bool HavePublicAddress() { return false; }
 		public static ConnectionTesterStatus TestConnection() { return ConnectionTesterStatus.PublicIPIsConnectable; }
 		public static ConnectionTesterStatus TestConnectionNAT() { return ConnectionTesterStatus.PublicIPIsConnectable; }

@@ -46,8 +46,6 @@ namespace UnityEngine
 
 		static NetworkPeer() { Engine.FrameStart += Pump; }
 
-		internal static NetworkPlayer[] Connections { get { return conns.ConvertAll(c => new NetworkPlayer(c.id)).ToArray(); } }
-
 		static void Pump()
 		{
 			Action a;
@@ -532,7 +530,7 @@ namespace UnityEngine
 						catch (IOException) { continue; }
 						if (p.Length < 4) continue;
 						if (!Alive(int.Parse(p[2]))) { File.Delete(f); continue; }
-						list.Add(new HostData { gameType = type, gameName = p[0], comment = "", ip = new[] { "127.0.0.1" }, port = int.Parse(p[1]), playerLimit = int.Parse(p[3]), guid = Path.GetFileName(f) });
+						list.Add(new HostData { gameType = type, gameName = p[0], ip = new[] { "127.0.0.1" }, port = int.Parse(p[1]), playerLimit = int.Parse(p[3]), guid = Path.GetFileName(f) });
 					}
 				hostList = list.ToArray();
 				Broadcast("OnMasterServerEvent", MasterServerEvent.HostListReceived);

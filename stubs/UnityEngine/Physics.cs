@@ -56,7 +56,7 @@ namespace UnityEngine
 		public Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); } }
 
 		// A ray against this box (in its own space), up to a distance.
-		public virtual bool Raycast(Ray ray, out RaycastHit hit, float distance)
+		public bool Raycast(Ray ray, out RaycastHit hit, float distance)
 		{
 			hit = new RaycastHit();
 			Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
@@ -110,8 +110,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-
 		internal static void Step()
 		{
 			foreach (GameObject g in Engine.Objects.ToArray())

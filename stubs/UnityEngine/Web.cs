@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -20,17 +19,12 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
-		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
 
-		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			Task.Run(() => Send(Redirect(url), form));
 		}
 
@@ -46,8 +40,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				HttpResponseMessage r = form == null ? await client.GetAsync(target)
-					: await client.PostAsync(target, new FormUrlEncodedContent(form.fields));
+				HttpResponseMessage r = await client.PostAsync(target, new FormUrlEncodedContent(form.fields));
 				bytes = await r.Content.ReadAsByteArrayAsync();
 				if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
 			}

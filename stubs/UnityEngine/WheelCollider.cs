@@ -53,7 +53,6 @@ namespace UnityEngine
 		public float rpm { get { return spin * 30 / Mathf.PI; } }
 		public bool isGrounded { get { return grounded; } }
 		public bool GetGroundHit(out WheelHit hit) { hit = lastHit; return grounded; }
-		public override bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
 
 		Rigidbody Body()
 		{
