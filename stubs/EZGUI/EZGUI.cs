@@ -96,7 +96,7 @@ public class SpriteText : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, ACTIVE, DISABLED }
 	public CONTROL_STATE controlState = CONTROL_STATE.NORMAL;
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke = "";

@@ -26,7 +26,6 @@ public class PlayerPrefsX
 	public static int[] GetIntArray(string key) { return ConvertStringtoIntArray(PlayerPrefs.GetString(key, "")); }
 	public static float[] GetFloatArray(string key) { return Array.ConvertAll(Items(key), v => float.Parse(v, CultureInfo.InvariantCulture)); }
 	public static bool[] GetBoolArray(string key) { return Array.ConvertAll(Items(key), v => v == "1"); }
-	public static string[] GetStringArray(string key) { return Items(key); }
 
 	// With no stored array, an array of size items, each the default.
 	public static string[] GetStringArray(string key, string defaultValue, int size)

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length = 1;
-		public AudioClip() { }
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
@@ -18,7 +17,6 @@ namespace UnityEngine
 		public float pitch = 1;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool mute;
 		float startedAt = -1;
 		bool playing;
 
@@ -32,46 +30,31 @@ namespace UnityEngine
 			}
 		}
 		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
-		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1;
-	}
-
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public class AudioListener : Behaviour { }
 
 	public class AnimationState
 	{
-		public string name;
-		public float speed = 1, time, weight;
+		public float speed = 1;
 		public bool enabled;
-		public WrapMode wrapMode;
 	}
 
-	// Keeps its states and which one plays; no clip moves anything.
+	// Keeps its states; Play enables one, and no clip moves anything.
 	public class Animation : Behaviour
 	{
 		public Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public string playing;
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		public AnimationState this[string name]
 		{
 			get
 			{
 				AnimationState s;
-				if (!states.TryGetValue(name, out s)) { s = new AnimationState { name = name }; states[name] = s; }
+				if (!states.TryGetValue(name, out s)) { s = new AnimationState(); states[name] = s; }
 				return s;
 			}
 		}
-		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing == name; }
-		public bool Play() { playing = "default"; return true; }
-		public bool Play(string name) { playing = name; this[name].enabled = true; return true; }
-		public void Stop() { playing = null; }
+		public bool Play(string name) { this[name].enabled = true; return true; }
 	}
 
 	public class Camera : Behaviour
@@ -91,9 +74,6 @@ namespace UnityEngine
 		public float fieldOfView = 60;
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public int cullingMask = -1;
-		public float depth;
-		public bool orthographic;
-		public float orthographicSize = 5;
 
 		// A ray from the camera through a screen point, for a perspective camera.
 		public Ray ScreenPointToRay(Vector3 p)
@@ -113,38 +93,24 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object { public int width = 1, height = 1; }
-	public class Texture2D : Texture
-	{
-		public Texture2D() { }
-		public Texture2D(int w, int h) { width = w; height = h; }
-	}
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
-		public Material() { }
-		public Material(Material m) { if (m != null) { color = m.color; mainTexture = m.mainTexture; } }
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material shared;
 		public Material material
 		{
 			get { if (shared == null) shared = new Material(); return shared; }
 			set { shared = value; }
 		}
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
 	}
 	public class MeshRenderer : Renderer { }
 
-	public class ParticleEmitter : Component
-	{
-		public bool emit;
-		public float minEmission, maxEmission;
-	}
+	public class ParticleEmitter : Component { }
 }

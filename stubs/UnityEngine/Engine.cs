@@ -12,7 +12,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly List<Object> toDestroy = new List<Object>();
-		static readonly List<KeyValuePair<float, Object>> timedDestroy = new List<KeyValuePair<float, Object>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static string pendingLevel;
 		internal static bool inFixedUpdate;
@@ -130,15 +129,12 @@ namespace UnityEngine
 
 		static void EndFrame()
 		{
-			for (int i = timedDestroy.Count - 1; i >= 0; i--)
-				if (timedDestroy[i].Key <= Time.time) { toDestroy.Add(timedDestroy[i].Value); timedDestroy.RemoveAt(i); }
 			foreach (Object o in toDestroy.ToArray()) DestroyNow(o);
 			toDestroy.Clear();
 			if (pendingLevel != null) LoadScene(pendingLevel);
 		}
 
 		internal static void DestroyLater(Object o) { if (!ReferenceEquals(o, null)) toDestroy.Add(o); }
-		internal static void DestroyAfter(Object o, float t) { timedDestroy.Add(new KeyValuePair<float, Object>(Time.time + t, o)); }
 		internal static void DestroyNow(Object o)
 		{
 			if (ReferenceEquals(o, null) || o.destroyed) return;
@@ -195,23 +191,12 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-				if (t != null) return t;
-			}
-			return null;
-		}
-
 		// Everything back to a new start, for a fresh run in one process.
 		public static void Reset()
 		{
 			foreach (GameObject g in Objects.ToArray()) g.destroyed = true;
 			Objects.Clear();
 			toDestroy.Clear();
-			timedDestroy.Clear();
 			pendingLevel = null;
 			QuitRequested = false;
 			fixedAccumulator = 0;

@@ -7,9 +7,9 @@ namespace UnityEngine
 	public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
 	public enum NetworkConnectionError { NoError = 0, IncorrectParameters = -5, AlreadyConnectedToServer = 16, TooManyConnectedPlayers = 18, ConnectionFailed = 15, CreateSocketOrThreadFailure = -1 }
 	public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
-	public enum MasterServerEvent { RegistrationFailedGameName = 0, RegistrationFailedGameType = 1, RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
+	public enum MasterServerEvent { RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
 	public enum ConnectionTesterStatus { Error = -2, Undetermined = -1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4, LimitedNATPunchthroughPortRestricted = 5, LimitedNATPunchthroughSymmetric = 6, NATpunchthroughFullCone = 7, NATpunchthroughAddressRestrictedCone = 8 }
-	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed, Unreliable }
+	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed }
 
 	public struct NetworkPlayer
 	{
@@ -30,18 +30,13 @@ namespace UnityEngine
 		public override string ToString() { return owner + ":" + id; }
 	}
 
-	public struct NetworkMessageInfo
-	{
-		public NetworkPlayer sender;
-		public NetworkView networkView;
-	}
+	public struct NetworkMessageInfo { }
 
 	public class HostData
 	{
-		public string gameType, gameName;
+		public string gameName;
 		public string[] ip;
-		public int port, playerLimit;
-		public string guid;
+		public int port;
 	}
 
 	public class NetworkView : Behaviour
@@ -69,7 +64,6 @@ namespace UnityEngine
 		}
 		public void Serialize(ref bool v) { Pass(ref v); }
 		public void Serialize(ref int v) { Pass(ref v); }
-		public void Serialize(ref float v) { Pass(ref v); }
 		public void Serialize(ref Vector3 v) { float x = v.x, y = v.y, z = v.z; Pass(ref x); Pass(ref y); Pass(ref z); v = new Vector3(x, y, z); }
 		public void Serialize(ref Quaternion q) { float x = q.x, y = q.y, z = q.z, w = q.w; Pass(ref x); Pass(ref y); Pass(ref z); Pass(ref w); q = new Quaternion(x, y, z, w); }
 	}
@@ -103,10 +97,8 @@ namespace UnityEngine
 
 	public class Ping
 	{
-		readonly DateTime sent = DateTime.Now;
 		int measured = -1;
-		public string ip { get; private set; }
-		public Ping(string address) { ip = address; NetworkPeer.StartPing(this, address); }
+		public Ping(string address) { NetworkPeer.StartPing(this, address); }
 		internal void Done(int ms) { measured = ms; }
 		public bool isDone { get { return measured >= 0; } }
 		public int time { get { return measured; } }

@@ -404,7 +404,7 @@ namespace UnityEngine
 			Transform t = v.observed as Transform;
 			if (t == null)
 			{
-				Invoke(v.observed, "OnSerializeNetworkView", new object[] { s, new NetworkMessageInfo { sender = v.owner, networkView = v } }, false);
+				Invoke(v.observed, "OnSerializeNetworkView", new object[] { s, new NetworkMessageInfo() }, false);
 				return;
 			}
 			Vector3 p = t.position;
@@ -530,7 +530,7 @@ namespace UnityEngine
 						catch (IOException) { continue; }
 						if (p.Length < 4) continue;
 						if (!Alive(int.Parse(p[2]))) { File.Delete(f); continue; }
-						list.Add(new HostData { gameType = type, gameName = p[0], ip = new[] { "127.0.0.1" }, port = int.Parse(p[1]), playerLimit = int.Parse(p[3]), guid = Path.GetFileName(f) });
+						list.Add(new HostData { gameName = p[0], ip = new[] { "127.0.0.1" }, port = int.Parse(p[1]) });
 					}
 				hostList = list.ToArray();
 				Broadcast("OnMasterServerEvent", MasterServerEvent.HostListReceived);

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return id; }
 
 		public static void Destroy(Object o) { Engine.DestroyLater(o); }
-		public static void Destroy(Object o, float t) { if (t <= 0) Engine.DestroyLater(o); else Engine.DestroyAfter(o, t); }
 		public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
@@ -114,7 +113,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string type) { return AddComponent(Engine.FindType(type)); }
 
 		public Component GetComponent(Type t)
 		{
@@ -126,10 +124,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c;
 			return null;
-		}
-		public Component[] GetComponents(Type t)
-		{
-			return components.FindAll(c => t.IsInstanceOfType(c) && !c.destroyed).ToArray();
 		}
 		public Component GetComponentInChildren(Type t)
 		{
@@ -151,14 +145,6 @@ namespace UnityEngine
 			Collect(list, includeInactive);
 			return list.ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type t)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in GetComponentsInChildren<Component>()) if (t.IsInstanceOfType(c)) list.Add(c);
-			Array typed = Array.CreateInstance(t, list.Count);
-			for (int i = 0; i < list.Count; i++) typed.SetValue(list[i], i);
-			return (Component[])typed;
-		}
 		void Collect<T>(List<T> list, bool includeInactive) where T : Component
 		{
 			if (!active && !includeInactive) return;
@@ -167,20 +153,15 @@ namespace UnityEngine
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
-		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value, SendMessageOptions options)
+		public void SendMessage(string method)
 		{
 			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour) Engine.Call(c, method, value);
+				if (c is MonoBehaviour) Engine.Call(c, method);
 		}
 
 		// Active objects only; a path "/root/child" or "parent/child" walks down from a root object.
@@ -209,8 +190,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public class Component : Object
 	{
 		internal GameObject owner;
@@ -219,28 +198,18 @@ namespace UnityEngine
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
-		public Component GetComponent(Type t) { return owner.GetComponent(t); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(string t) { return owner.GetComponent(t); }
-		public Component[] GetComponents(Type t) { return owner.GetComponents(t); }
 		public Component GetComponentInChildren(Type t) { return owner.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type t) { return owner.GetComponentsInChildren(t); }
 
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
-		public Collider collider { get { return owner.collider; } }
 		public AudioSource audio { get { return owner.audio; } }
 		public Camera camera { get { return owner.camera; } }
 		public Animation animation { get { return owner.animation; } }
 		public NetworkView networkView { get { return owner.networkView; } }
-		public Renderer renderer { get { return owner.renderer; } }
-		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
 
 		public void SendMessage(string method) { owner.SendMessage(method); }
-		public void SendMessage(string method, object value) { owner.SendMessage(method, value); }
-		public void SendMessage(string method, object value, SendMessageOptions o) { owner.SendMessage(method, value, o); }
 	}
 
 	public class Behaviour : Component
@@ -261,7 +230,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 		public static void print(object message) { Debug.Log(message); }
 	}
 

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum ConfigurableJointMotion { Locked, Limited, Free }
+	public enum RigidbodyInterpolation { None }
+	public enum ConfigurableJointMotion { Locked, Free }
 
 	public class Rigidbody : Component
 	{
@@ -17,20 +16,8 @@ namespace UnityEngine
 		public Vector3 centerOfMass;
 		Vector3 force, torque;
 
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			if (mode == ForceMode.Force) force += f;
-			else if (mode == ForceMode.Acceleration) force += f * mass;
-			else if (mode == ForceMode.Impulse) velocity += f / mass;
-			else velocity += f;
-		}
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-		public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z)); }
+		public void AddRelativeForce(Vector3 f) { force += transform.TransformDirection(f); }
 		public void AddTorque(Vector3 t) { torque += t; }
-		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
 
 		// One fixed step: forces into velocity, drag, velocity into motion.
 		internal void Step(float dt)
@@ -50,10 +37,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		public Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); } }
 
 		// A ray against this box (in its own space), up to a distance.
 		public bool Raycast(Ray ray, out RaycastHit hit, float distance)
@@ -82,31 +67,14 @@ namespace UnityEngine
 	}
 	public class BoxCollider : Collider { }
 
-	public struct Bounds
-	{
-		public Vector3 center, size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size / 2; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-	}
-
 	public struct RaycastHit
 	{
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.rigidbody : null; } }
 	}
 
-	public class Collision
-	{
-		public Collider collider;
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Vector3 relativeVelocity;
-	}
+	public class Collision { }
 
 	public static class Physics
 	{
@@ -145,14 +113,11 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, -1); }
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, -1); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance, -1); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int mask) { return Raycast(new Ray(origin, direction), out hit, distance, mask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit, Mathf.Infinity, -1); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, -1); }
 	}
 
 	public class ConfigurableJoint : Component
 	{
-		public ConfigurableJointMotion xMotion, yMotion, zMotion;
+		public ConfigurableJointMotion xMotion;
 		public Rigidbody connectedBody;
 	}
 

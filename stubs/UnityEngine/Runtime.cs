@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static void Reset() { timeScale = 6; time = 0; frameDelta = 0; levelLoadTime = 0; realtimeSinceStartup = 0; }
 	}
 
-	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, OSXEditor, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+	public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
 	public static class Application
 	{
@@ -38,15 +38,9 @@ namespace UnityEngine
 		public static void Quit() { Engine.QuitRequested = true; }
 	}
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, LeftArrow, RightArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, Menu,
-		Mouse0, Mouse1, Mouse2
-	}
+	public enum KeyCode { None, Escape, R }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public struct Touch
 	{
@@ -59,7 +53,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static bool mouseHeld, mouseWasHeld, pressedThisFrame, releasedThisFrame;
+		static bool mouseHeld, pressedThisFrame, releasedThisFrame;
 		public static Vector3 mousePosition;
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
@@ -69,7 +63,6 @@ namespace UnityEngine
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int i) { return touches[i]; }
-		public static bool multiTouchEnabled;
 
 		// Host side: what the player does, seen from the next frame on.
 		public static void Hold(float x, float y)
@@ -112,7 +105,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 		public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
 		public static bool GetKey(string name) { return GetKey(KeyFor(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFor(name)); }
 		static KeyCode KeyFor(string name)
 		{
 			KeyCode k;
@@ -130,15 +122,11 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogError(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	public static class Gizmos
 	{
-		public static Color color;
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 	}
@@ -209,7 +197,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetInt(string key, int v) { Values[key] = v; Save(); }
 		public static void SetFloat(string key, float v) { Values[key] = v; Save(); }

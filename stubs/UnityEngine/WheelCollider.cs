@@ -24,9 +24,7 @@ namespace UnityEngine
 
 	public struct WheelHit
 	{
-		public Vector3 point, normal, forwardDir, sidewaysDir;
-		public float force, forwardSlip, sidewaysSlip;
-		public Collider collider;
+		public float forwardSlip, sidewaysSlip;
 	}
 
 	// Grounded when a collider lies under it within radius and suspension. Each fixed step the motor
@@ -75,7 +73,7 @@ namespace UnityEngine
 			float brake = Mathf.Max(brakeTorque, 0) / inertia * dt;
 			spin = Mathf.Abs(spin) <= brake ? 0 : spin - Mathf.Sign(spin) * brake;
 			if (!grounded) return;
-			lastHit = new WheelHit { point = h.point, normal = h.normal, collider = h.collider };
+			lastHit = new WheelHit();
 			if (!driven) return;
 
 			Vector3 up = h.normal;
@@ -96,9 +94,6 @@ namespace UnityEngine
 			// The ground takes whatever moves the body into it.
 			float into = Vector3.Dot(body.velocity, up);
 			if (into < 0) body.velocity -= up * into;
-			lastHit.forwardDir = fwd;
-			lastHit.sidewaysDir = side;
-			lastHit.force = Mathf.Sqrt(push * push + hold * hold) / dt;
 			lastHit.forwardSlip = slip;
 			lastHit.sidewaysSlip = across;
 		}
