@@ -150,12 +150,12 @@ public class WayFolow : MonoBehaviour{
 			Chassi.transform.LookAt(WayPoint.transform.position);
 			this.transform.LookAt(WayPoint.transform.position);
 			Chassi.transform.position = Vector3.Lerp(Chassi.transform.position,
-			OldWayPoint.transform.position+ Vector3.up*2 - transform.forward,  Time.deltaTime );
+			OldWayPoint.transform.position+ Vector3.up*3 - transform.forward,  Time.deltaTime );
 			this.transform.position = Vector3.Lerp(this.transform.position , OldWayPoint.transform.position, Time.deltaTime );
 			
-				// Recovery ends when the chassis is within folgareslot of the point three units
-				// above the reslot waypoint.
-				if(Vector3.Distance(Chassi.transform.position , OldWayPoint.transform.position+ Vector3.up*3)< folgareslot){
+				// Recovery ends when the chassis is within folgareslot of the point it is lerped to,
+				// three units above the reslot waypoint and one back from the way on.
+				if(Vector3.Distance(Chassi.transform.position , OldWayPoint.transform.position+ Vector3.up*3 - transform.forward)< folgareslot){
 				recovery=false;
 				religar=true;
 				trilho.xMotion	= ConfigurableJointMotion.Locked;
