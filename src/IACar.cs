@@ -166,6 +166,7 @@ public class IACar : MonoBehaviour {
 					lapcomplete = true;
 					WayspassedLap = 0;
 					if(IdealSectorTimes[indexsector] > CurrentsectorTime || IdealSectorTimes[indexsector] == 0){												
+						IdealSectorTimes[indexsector]  = CurrentsectorTime;
 						for(int j =0;j<Currentsector.Length;j++){
 							IdealLap[indexsector * Currentsector.Length + j] = Currentsector[j];
 							IdealLapAcell[indexsector * Currentsector.Length + j] = CurrentsectorAcell[j]; 											

@@ -141,6 +141,12 @@ public class FreeDriveTests : GameTest
 		ai.IdealSectorTimes[1] = ideal;
 		ai.CurrentsectorTime = time;
 		for (int j = 0; j < Scenes.SectorWays - 1; j++) ai.Currentsector[j] = 3;
+		Switch(ai);
+	}
+
+	// One frame in which the AI car is near enough to its waypoint to switch to the next.
+	static void Switch(IACar ai)
+	{
 		ai.distanciadetroca = 1e6f;
 		Shell.Frame();
 		ai.distanciadetroca = 90;
@@ -165,6 +171,35 @@ public class FreeDriveTests : GameTest
 		Assert.Equal(nivel + 1, ai.niveldaia);
 		Assert.Equal(1, ai.IdealSectorTimes[1]);
 		Assert.Equal(learned, ai.IdealLap);
+	}
+
+	// Two waypoint switches of the AI car: onto the finish waypoints, then across the finish with the
+	// time given.
+	static void CrossFinish(IACar ai, float time)
+	{
+		ai.indexsector = Scenes.WaysPerLap / Scenes.SectorWays;
+		ai.WayspassedLap = 3;
+		for (int l = 0; l < 4; l++) ai.Waypoints[l] = GameObject.Find("reta3/W" + (l + 1) + "p1");
+		Switch(ai);
+		ai.CurrentsectorTime = time;
+		Switch(ai);
+	}
+
+	[Fact]
+	public void TheFinishKeepsItsSectorTimeSoOnlyAFasterOneRaisesTheLevel()
+	{
+		Game.Start("FreeDrive");
+		IACar ai = IA("IA car");
+		Assert.True(Game.RunUntil(() => ai.Wayspassed == 2, 10));
+		int nivel = ai.niveldaia, s = Scenes.WaysPerLap / Scenes.SectorWays;
+		ai.IdealSectorTimes[s] = 0;
+		CrossFinish(ai, 3);
+		Assert.Equal(nivel + 1, ai.niveldaia);
+		Assert.InRange(ai.IdealSectorTimes[s], 3, 3.1f);
+		CrossFinish(ai, 4);
+		Assert.Equal(nivel + 1, ai.niveldaia);
+		CrossFinish(ai, 2);
+		Assert.Equal(nivel + 2, ai.niveldaia);
 	}
 
 	[Fact]
