@@ -391,32 +391,32 @@ void FixedUpdate () {
 			if(w1.rpm > ABSCoeficient)
 			{
 				ABSLight = true;
-				w1.brakeTorque = frontbreak * aceleracao;
+				w1.brakeTorque = frontbreak * -aceleracao;
 			}
 			
 			if(w2.rpm > ABSCoeficient) 
 			{
 				ABSLight = true;
-				w2.brakeTorque = frontbreak * aceleracao;
+				w2.brakeTorque = frontbreak * -aceleracao;
 			}
 			
 			if(w3.rpm > ABSCoeficient) 
 			{
 				ABSLight = true;
-				w3.brakeTorque = rearbreak * aceleracao;
+				w3.brakeTorque = rearbreak * -aceleracao;
 			}
 			
 			if(w4.rpm > ABSCoeficient) 
 			{
 				ABSLight = true;
-				w4.brakeTorque = rearbreak * aceleracao;
+				w4.brakeTorque = rearbreak * -aceleracao;
 			}
 
 		} else {
-			 w1.brakeTorque = frontbreak * aceleracao;
-			 w2.brakeTorque = frontbreak * aceleracao;
-			 w3.brakeTorque = rearbreak * aceleracao;
-			 w4.brakeTorque = rearbreak * aceleracao;
+			 w1.brakeTorque = frontbreak * -aceleracao;
+			 w2.brakeTorque = frontbreak * -aceleracao;
+			 w3.brakeTorque = rearbreak * -aceleracao;
+			 w4.brakeTorque = rearbreak * -aceleracao;
 		}
 	}
 

@@ -68,6 +68,27 @@ public class FreeDriveTests : GameTest
 		Assert.True(body.forward.x > 0.3f);
 	}
 
+	// The player's car driven by the Vertical axis, as with no wayfolow, braking with its engine at
+	// the power Car has by default.
+	[Fact]
+	public void TheBrakeSlowsTheCarWithAbsAndHoldsItAtRestWithout()
+	{
+		Game.Start("FreeDrive");
+		Car car = GameObject.Find("player car").GetComponent<Car>();
+		car.wayfolow = false;
+		Game.Do("axis Vertical 1");
+		Shell.Run(1.5f);
+		float v = car.velocity;
+		car.rrmotor = 1;
+		car.ABS = true;
+		Game.Do("axis Vertical -1");
+		Shell.Run(0.6f);
+		Assert.True(car.velocity < v / 4);
+		car.ABS = false;
+		Shell.Run(2);
+		Assert.True(car.velocity < 0.05f);
+	}
+
 	[Fact]
 	public void WheelMeshesSitOnTheGroundUnderTheirCollidersSteeredAndSpinning()
 	{
