@@ -10,8 +10,9 @@ public class Waynext : MonoBehaviour {
 		if(Proximos[0]){
 			transform.LookAt(Proximos[0].transform);
 		}
-		// peso is the distance to the first next waypoint, and Proximos must hold at least one
-		// element.
-		peso = Vector3.Distance(Proximos[0].transform.position,transform.position);
+		// peso is the distance to the first next waypoint (0 while that entry is unassigned), and
+		// Proximos must hold at least one element.
+		if(Proximos[0])
+			peso = Vector3.Distance(Proximos[0].transform.position,transform.position);
 	}
 }

@@ -154,6 +154,20 @@ public class FreeDriveTests : GameTest
 		Assert.Equal(7, w.index);
 	}
 
+	[Fact]
+	public void AWaynextWhoseFirstNextIsUnassignedStartsWithNoWeight()
+	{
+		Game.Start("FreeDrive");
+		Waynext w = GameObject.Find("reta2/W1p0").GetComponent<Waynext>();
+		Assert.True(w.peso > 100);
+		w.Proximos[0] = null;
+		w.peso = 0;
+		Quaternion antes = w.transform.rotation;
+		typeof(Waynext).GetMethod("Start", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(w, null);
+		Assert.Equal(0, w.peso);
+		Assert.Equal(antes, w.transform.rotation);
+	}
+
 	// One waypoint switch that ends a sector of the learned lap, with its ideal and its own time.
 	static void EndSector(IACar ai, float ideal, float time)
 	{
