@@ -282,7 +282,7 @@ void Start () {
 		extremumValuer = 800f;
 		asymptoteSlipr   = 200f;
 		asymptoteValuer    = 100f;
-		stiffnessf = 1 ;
+		stiffnessr = 1 ;
 	break;
 	
 	case 2:
@@ -290,7 +290,7 @@ void Start () {
 		extremumValuer = 900f;
 		asymptoteSlipr   = 210f;
 		asymptoteValuer    = 200f;
-		stiffnessf = 1 ;
+		stiffnessr = 1 ;
 	break;
 	
 	case 3:
@@ -298,7 +298,7 @@ void Start () {
 		extremumValuer = 1000f;
 		asymptoteSlipr = 100f;
 		asymptoteValuer    = 200f;
-		stiffnessf = 1 ;
+		stiffnessr = 1 ;
 	break;
 	
 	case 4:
@@ -306,7 +306,7 @@ void Start () {
 		extremumValuer = 1000f;
 		asymptoteSlipr   = 300f;
 		asymptoteValuer    = 100f;
-		stiffnessf = 1 ;
+		stiffnessr = 1 ;
 	break;
   }
   
@@ -347,8 +347,8 @@ void FixedUpdate () {
 			float inputste = Input.GetAxis("Horizontal");
 			if(inputste != 0){
 				// Dividing by speed slows steering response as the car goes faster; at zero speed
-				// the divisor is zero.
-				sterring = Mathf.Lerp(sterring, inputste, Time.fixedDeltaTime * progressivecurve / velocity);
+				// the divisor is the smallest float, so the response is whole (none with curve 0).
+				sterring = Mathf.Lerp(sterring, inputste, Time.fixedDeltaTime * progressivecurve / Mathf.Max(velocity, float.Epsilon));
 			}
 			else{
 				sterring = Mathf.Lerp(sterring, 0, Time.fixedDeltaTime * 10);
@@ -438,8 +438,8 @@ void FixedUpdate () {
 	
 	
 	if(audio){
-		audio.pitch = rpmdarodaR/motorTone;
-		audio.volume = rpmdarodaR/100;
+		audio.pitch = Mathf.Abs(rpmdarodaR)/motorTone;
+		audio.volume = Mathf.Abs(rpmdarodaR)/100;
 	}
 
 	// Torque curve sampled at rpm/100, so the curve's X runs 0 to 5, scaled by throttle (negative
@@ -525,13 +525,16 @@ void FixedUpdate () {
 			
 		
 		RaycastHit  hita;
-		// Drag drops to 0.25 only when the ray hits an object tagged Car; during nitro with no
-		// hit, drag stays as it was.
+		// Drag drops to 0.25 only when the ray hits an object tagged Car and is back at 0.3 when
+		// it hits anything else or nothing; during nitro with no hit, drag stays as it was.
 		if (Physics.Raycast(transform.position, forward, out hita,100f)|| Nitrotime > 0) 
         {
 			if(hita.collider && hita.collider.tag.Equals("Car")){
 				 Debug.DrawLine (transform.position, hita.point);
 				rigidbody.drag = 0.25f;
+			}
+			else if(hita.collider){
+				rigidbody.drag = 0.3f;
 			}
 			
 		}
@@ -596,7 +599,7 @@ void SetWeel(WheelCollider w , ref float FX, bool f){
 		fForwardFriction.extremumValue = extremumValuef /Fator ;
 		fForwardFriction.asymptoteSlip   = asymptoteSlipf;
 		fForwardFriction.asymptoteValue    = asymptoteValuef;
-		fForwardFriction.stiffness = stiffnessr;
+		fForwardFriction.stiffness = stiffnessf;
 		
 		// Suspension Scheme
 		jS.damper = damperf;
