@@ -77,7 +77,7 @@ public class FolowCar : MonoBehaviour
 			Vector3 newpos1 = podium.transform.position + distancia[cameran-1];
 			Quaternion newrot = startrotation;
 
-			if(Vector3.Distance(transform.position, newpos1) < 0) {
+			if(Vector3.Distance(transform.position, newpos1) < 1) {
 				transform.position = newpos1;
 				transform.rotation = newrot;
 				camera.fov = startfov;

@@ -32,7 +32,7 @@ public class MusicControl : MonoBehaviour {
 				audio.clip=win;
 				audio.Play();
 				Destroy(this);
-			}else{
+			}else if(audio.clip != lose){
 				audio.clip= lose;
 				
 			}

@@ -78,7 +78,7 @@ public class OficialTimer : MonoBehaviour, System.IComparable
 	/// <summary>
 	/// A negative result puts this car ahead. Finished cars beat unfinished ones, and among
 	/// finished cars the lower TotalTime wins. Otherwise more laps win, then more waypoints, then
-	/// the smaller distancia. Equal totals fall through to -1.
+	/// the smaller distancia. Equal totals give 0.
 	/// </summary>
 	public int CompareTo(object obj)
 	{
@@ -108,6 +108,6 @@ public class OficialTimer : MonoBehaviour, System.IComparable
 			if(otherTime.Lap == Lap && otherTime.WaysPassed == WaysPassed && otherTime.distancia > distancia) return -1;
 			if(otherTime.Lap == Lap && otherTime.WaysPassed == WaysPassed && otherTime.distancia == distancia) return 0; 
 		}
-		return -1;
+		return 0;
 	}
 }

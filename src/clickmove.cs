@@ -9,8 +9,8 @@ public class clickmove : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		layer = 4;
-		// Layers 11–15 are set and then inverted, giving a mask for every other layer. This mask
-		// is not passed to the Raycast below.
+		// Layers 11–15 are set and then inverted, giving a mask for every other layer, which the
+		// Raycast below hits.
 		layer = 1 << 11;
 		layer|= 1 << 12;
 		layer|= 1 << 13;
@@ -31,7 +31,7 @@ public class clickmove : MonoBehaviour {
 			Ray ray = cameradeful.ScreenPointToRay(pos);
 			RaycastHit hitinfo;
 
-			if(Physics.Raycast(ray, out hitinfo, 100000))
+			if(Physics.Raycast(ray, out hitinfo, 100000, layer))
 			{
 				transform.position = hitinfo.point;
 				click = true;
