@@ -196,8 +196,8 @@ public class ServerControl : MonoBehaviour {
 		panelManager.BringIn("LOAD");	
 	}
 	void LoadConfirm2(){
-		// Uses the selected row's position as an index into pistasoriginais.
-		string pista = pistasoriginais[ listaDePistasOri.SelectedItem.Index	];
+		// Finds the selected row's track by its name, since locked tracks have no row.
+		string pista = pistasoriginais[ System.Array.IndexOf(nomedaspistasoriginais, listaDePistasOri.SelectedItem.Data) ];
 
 		if( semente.CarregaPistaStringArray( pista  ) ){
 			semente.GeraPista = true;

@@ -162,6 +162,16 @@ public class MultiplayerTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void AnOriginalTrackListedAfterALockedOneHostsThatTrack()
+	{
+		Game.Start("Multiplayer");
+		PlayerPrefsX.SetIntArray("Colocacoes", new[] { 1, 0, 1 });
+		Game.Start("Multiplayer", true);
+		Do("select tracks 2", "tap LoadConfirm2");
+		Assert.Equal(Tracks.Layouts[3], Control().TrackSelected);
+	}
+
+	[Fact]
 	public void JoiningFromTheListQuickOrByAddressGetsTheTrackAGridSpotAndTheLobby()
 	{
 		Peer host = Start("BETO");
