@@ -62,10 +62,10 @@ public class NetworkMananger : MonoBehaviour {
 		//for ping
 		if(hosts!=null)
 		{
-			bool done=false;
+			bool done=true;
 			for(int i=0;i<hosts.Length; i++)
-			if(hosts[i].ping.isDone)
-			 	done=true;
+			if(!hosts[i].ping.isDone)
+			 	done=false;
 		
 			if(done==true)
 			{
@@ -300,12 +300,12 @@ public class Host:System.IComparable{
 	}
 	public int CompareTo(object obj) {
 		Host otherTemperature = (Host)obj;
+		// Fastest ping first, unfinished pings after the finished ones.
         if (otherTemperature.ping.isDone == true)
         {
-			
-			if (otherTemperature.ping.time > this.ping.time) return 1;
-			else return -1;
+			if (!this.ping.isDone) return 1;
+			return this.ping.time.CompareTo(otherTemperature.ping.time);
 		}
-		return -1;
+		return this.ping.isDone ? -1 : 0;
     }
 }

@@ -306,6 +306,18 @@ public class MultiplayerTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void HostsCompareByFinishedPingWithUnfinishedOnesLastAndEqualToThemselves()
+	{
+		Host a = new Host(new HostData(), new Ping("127.0.0.1")), b = new Host(new HostData(), new Ping("127.0.0.1"));
+		Host longe = new Host(new HostData(), new Ping("remote")), longe2 = new Host(new HostData(), new Ping("remote"));
+		Assert.True(Until(() => a.ping.isDone && b.ping.isDone, 5));
+		Assert.Equal(0, a.CompareTo(a));
+		Assert.Equal(-Math.Sign(a.CompareTo(b)), Math.Sign(b.CompareTo(a)));
+		Assert.Equal(0, longe.CompareTo(longe2));
+		Assert.True(a.CompareTo(longe) < 0 && longe.CompareTo(a) > 0);
+	}
+
+	[Fact]
 	public void EachNewPlayerDrawsAGridSlotNoOtherHolds()
 	{
 		UnityEngine.Random.generator = new System.Random(3);
