@@ -293,12 +293,13 @@ public class Record
     }
 
     /// <summary>
-    /// Unlike GetCarGameObject, this reloads on every call and overwrites the same mCarGameObject
-    /// field. Whichever of the two methods ran last decides what GetCarGameObject returns. The id
+    /// Unlike GetCarGameObject, this reloads on every call, into a local that hides the
+    /// mCarGameObject field, so the icon never takes the cached car model's place. The id
     /// order here differs from the model and texture order, and it includes id 12.
     /// </summary>
     public GameObject GetCarIconeGameObject()
     {
+        GameObject mCarGameObject = null;
         if (mCarId >= 0)
         {
             switch (mCarId)

@@ -149,6 +149,16 @@ public class RecordsTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ARowsRecordStillGivesItsCarModelAfterItsIconWasShown()
+	{
+		Resources.Register("cars/Model/snakeMODEL", new GameObject("snakeMODEL"));
+		ViewRecordsAfterSending();
+		Record r = (Record)LeaderboardManager.GetInstance().GetLeaderboard()[1];
+		Assert.Equal("RIVAL", r.GetName());
+		Assert.Equal("snakeMODEL", r.GetCarGameObject().name);
+	}
+
+	[Fact]
 	public void BackGoesToTheCategorysSelectionAfterARaceElseToItsRecordsBrowser()
 	{
 		object[][] cases = {
