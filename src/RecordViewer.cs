@@ -23,8 +23,8 @@ public class RecordViewer : MonoBehaviour
         date.Text = record.GetDateInsert();
         time.Text = record.GetHourInsert();
 
-        // 11, 12 and 13 take "th" even though they end in 1, 2 and 3. Only the exact strings are
-        // caught, so "111" still gets "st".
+        // 11, 12 and 13 take "th" even though they end in 1, 2 and 3, and so do 111, 112, 113 and
+        // the like, whose tens digit is 1.
         switch (record.GetPosition())
         {
             case "11":
@@ -35,7 +35,7 @@ public class RecordViewer : MonoBehaviour
             default:
                 // Any position that is not 11 to 13 must parse as an int, or this throws.
                 int position = int.Parse(record.GetPosition());
-                switch (position % 10)
+                switch (position % 100 / 10 == 1 ? 0 : position % 10)
                 {
                     case 1:
                         pos.Text = record.GetPosition() + "st PLACE";

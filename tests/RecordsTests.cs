@@ -284,7 +284,7 @@ public class RecordsTests : GameTest, IDisposable
 		MainScript.Equipamentos[5] = MainScript.Equipamentos[6] = 0;
 		Game.Start("Records");
 		RecordViewer v = (RecordViewer)UnityEngine.Object.FindObjectOfType(typeof(RecordViewer));
-		string[] places = { "1st", "2nd", "3rd", "4th", "11th", "12th", "13th", "21st", "22nd", "111st" };
+		string[] places = { "1st", "2nd", "3rd", "4th", "11th", "12th", "13th", "21st", "22nd", "111th" };
 		foreach (string p in places)
 		{
 			Record r = new Record();
