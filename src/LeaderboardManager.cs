@@ -148,6 +148,7 @@ public class LeaderboardManager
 			if(IsRequestTimeout())
 			{
 				transactionState = SMStates.TRANSACTION_FINISHED_TIMEOUT;
+				_submit.Dispose();
 				_submit = null;
 			}
 		}

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -15,9 +16,10 @@ namespace UnityEngine
 		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
@@ -40,8 +42,8 @@ namespace UnityEngine
 		{
 			try
 			{
-				HttpResponseMessage r = await client.PostAsync(target, new FormUrlEncodedContent(form.fields));
-				bytes = await r.Content.ReadAsByteArrayAsync();
+				HttpResponseMessage r = await client.PostAsync(target, new FormUrlEncodedContent(form.fields), cancel.Token);
+				bytes = await r.Content.ReadAsByteArrayAsync(cancel.Token);
 				if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
 			}
 			catch (Exception e)
@@ -50,6 +52,9 @@ namespace UnityEngine
 			}
 			done = true;
 		}
+
+		// Ends the request and lets its connection and buffers go.
+		public void Dispose() { cancel.Cancel(); }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
 	}
