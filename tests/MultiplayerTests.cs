@@ -165,7 +165,9 @@ public class MultiplayerTests : GameTest, IDisposable
 	public void AnOriginalTrackListedAfterALockedOneHostsThatTrack()
 	{
 		Game.Start("Multiplayer");
-		PlayerPrefsX.SetIntArray("Colocacoes", new[] { 1, 0, 1 });
+		int[] colocacoes = new int[30];
+		colocacoes[0] = colocacoes[2] = 1;
+		PlayerPrefsX.SetIntArray("Colocacoes", colocacoes);
 		Game.Start("Multiplayer", true);
 		Do("select tracks 2", "tap LoadConfirm2");
 		Assert.Equal(Tracks.Layouts[3], Control().TrackSelected);
