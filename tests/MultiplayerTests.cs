@@ -162,6 +162,18 @@ public class MultiplayerTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void AnOriginalTrackListedAfterALockedOneHostsThatTrack()
+	{
+		Game.Start("Multiplayer");
+		int[] colocacoes = new int[30];
+		colocacoes[0] = colocacoes[2] = 1;
+		PlayerPrefsX.SetIntArray("Colocacoes", colocacoes);
+		Game.Start("Multiplayer", true);
+		Do("select tracks 2", "tap LoadConfirm2");
+		Assert.Equal(Tracks.Layouts[3], Control().TrackSelected);
+	}
+
+	[Fact]
 	public void JoiningFromTheListQuickOrByAddressGetsTheTrackAGridSpotAndTheLobby()
 	{
 		Peer host = Start("BETO");
@@ -293,6 +305,18 @@ public class MultiplayerTests : GameTest, IDisposable
 		Assert.Equal(new[] { b, a, e, c, d, f, vazio }, todos);
 		Assert.Equal(0, c.CompareTo(Dado(false, 0, 4, 3, 2)));
 		Assert.Equal(0, vazio.CompareTo(Dado(true, Mathf.Infinity, -1, 0, 0, Mathf.Infinity)));
+	}
+
+	[Fact]
+	public void HostsCompareByFinishedPingWithUnfinishedOnesLastAndEqualToThemselves()
+	{
+		Host a = new Host(new HostData(), new Ping("127.0.0.1")), b = new Host(new HostData(), new Ping("127.0.0.1"));
+		Host longe = new Host(new HostData(), new Ping("remote")), longe2 = new Host(new HostData(), new Ping("remote"));
+		Assert.True(Until(() => a.ping.isDone && b.ping.isDone, 5));
+		Assert.Equal(0, a.CompareTo(a));
+		Assert.Equal(-Math.Sign(a.CompareTo(b)), Math.Sign(b.CompareTo(a)));
+		Assert.Equal(0, longe.CompareTo(longe2));
+		Assert.True(a.CompareTo(longe) < 0 && longe.CompareTo(a) > 0);
 	}
 
 	[Fact]

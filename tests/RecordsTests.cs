@@ -149,6 +149,16 @@ public class RecordsTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ARowsRecordStillGivesItsCarModelAfterItsIconWasShown()
+	{
+		Resources.Register("cars/Model/snakeMODEL", new GameObject("snakeMODEL"));
+		ViewRecordsAfterSending();
+		Record r = (Record)LeaderboardManager.GetInstance().GetLeaderboard()[1];
+		Assert.Equal("RIVAL", r.GetName());
+		Assert.Equal("snakeMODEL", r.GetCarGameObject().name);
+	}
+
+	[Fact]
 	public void BackGoesToTheCategorysSelectionAfterARaceElseToItsRecordsBrowser()
 	{
 		object[][] cases = {
@@ -274,7 +284,7 @@ public class RecordsTests : GameTest, IDisposable
 		MainScript.Equipamentos[5] = MainScript.Equipamentos[6] = 0;
 		Game.Start("Records");
 		RecordViewer v = (RecordViewer)UnityEngine.Object.FindObjectOfType(typeof(RecordViewer));
-		string[] places = { "1st", "2nd", "3rd", "4th", "11th", "12th", "13th", "21st", "22nd", "111st" };
+		string[] places = { "1st", "2nd", "3rd", "4th", "11th", "12th", "13th", "21st", "22nd", "111th" };
 		foreach (string p in places)
 		{
 			Record r = new Record();
