@@ -218,6 +218,6 @@ public class CommonData: MonoBehaviour,IComparable {
 			if (otherTemperature.Lap == Lap && otherTemperature.WaysPassed == WaysPassed && otherTemperature.distancia > distancia) return -1; 
 			if (otherTemperature.Lap == Lap && otherTemperature.WaysPassed == WaysPassed && otherTemperature.distancia == distancia) return 0; 
 		}
-		return -1;
+		return 0;
     }
 }
