@@ -164,7 +164,14 @@ public class OrbitCam : MonoBehaviour {
         }
 		
 		if (isTouching) {	// Quando estiver tocado
-            Touch touch = Input.GetTouch(touchStart.fingerId);
+            // The touch of the finger that began, found by its id; with none, that finger has lifted.
+            Touch touch = touchStart;
+            touch.phase = TouchPhase.Ended;
+            foreach (Touch myTouch in Input.touches)
+            {
+                if (myTouch.fingerId == touchStart.fingerId)
+                    touch = myTouch;
+            }
 			
 			// Capturar movimento de toque e realizar a orbitada.
 			if(touch.phase == TouchPhase.Moved) 
@@ -180,7 +187,7 @@ public class OrbitCam : MonoBehaviour {
 				currentRotation = transform.rotation;
 				rotation = Quaternion.Lerp(currentRotation, desiredRotation, Time.deltaTime * zoomDampening);
     			transform.rotation = rotation;
-            } else if (touch.phase == TouchPhase.Ended) {
+            } else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
                 isTouching = false;
             }
 		

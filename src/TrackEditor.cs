@@ -561,9 +561,8 @@ public class TrackEditor : MonoBehaviour
 		switch (aModo)
 		{
 			case kModoBuild:
-			// Build mode moves index to the last filled slot. This reads index + 1, so it needs a
-			// -1 after the last piece.
-			while (pistavec[index + 1] >= 0)
+			// Build mode moves index to the last filled slot, or to the last slot when all are filled.
+			while (index + 1 < pistavec.Length && pistavec[index + 1] >= 0)
 			{
 				index++;
 			}
@@ -745,6 +744,8 @@ public class TrackEditor : MonoBehaviour
 			matapeca();
 			index--;
 			ultimo = index;
+			// The slot before keeps its own piece.
+			proximapeca = pistavec[index];
 			EscolhePeca();
 		}
 		else
@@ -1014,7 +1015,16 @@ public class TrackEditor : MonoBehaviour
 			}
 			if (isTouching)
 			{
-				Touch touch2 = Input.GetTouch(touchStart.fingerId);
+				// The touch of the finger that started, found by its id; with none, that finger has lifted.
+				Touch touch2 = touchStart;
+				touch2.phase = TouchPhase.Ended;
+				foreach (Touch touch in Input.touches)
+				{
+					if (touch.fingerId == touchStart.fingerId)
+					{
+						touch2 = touch;
+					}
+				}
 				if (touch2.phase == TouchPhase.Moved)
 				{
 					Ray lastTouchRay = mainCam.camera.ScreenPointToRay(lastTouchPos);
@@ -1038,7 +1048,7 @@ public class TrackEditor : MonoBehaviour
 						}
 					}
 					Vector3 translation = curTouchWorldPos - lastTouchWorldPos;
-					lastTouchPos = Input.mousePosition;
+					lastTouchPos = touch2.position;
 					translation = new Vector3(-translation.x, 0f, -translation.z);
 					Debug.Log(translation);
 					// Touch drags under the threshold are ignored to filter jitter. Narrow screens
@@ -1049,7 +1059,7 @@ public class TrackEditor : MonoBehaviour
 						mainCam.position = Vector3.Lerp(mainCam.position, mainCam.position + translation, 1f);
 					}
 				}
-				else if (touch2.phase == TouchPhase.Ended)
+				else if (touch2.phase == TouchPhase.Ended || touch2.phase == TouchPhase.Canceled)
 				{
 					isTouching = false;
 				}

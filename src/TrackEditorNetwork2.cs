@@ -503,9 +503,8 @@ public class TrackEditorNetwork2 : MonoBehaviour
 		switch(aModo)
 		{
 			case kModoBuild:
-				// Moves to the last filled slot. This needs a -1 after the current position,
-				// otherwise index+1 runs past the array.
-				while (pistavec[index + 1] >= 0) {
+				// Moves to the last filled slot, or to the last slot when all are filled.
+				while (index + 1 < pistavec.Length && pistavec[index + 1] >= 0) {
 					++index;
 				}
 				controles.SetActiveRecursively(true);
@@ -591,6 +590,8 @@ public class TrackEditorNetwork2 : MonoBehaviour
 			pistavec[index] = -1;
 			matapeca();
 			--index;
+			// The picker goes to the previous piece, so that piece keeps its type.
+			pecasPanelManager.BringIn(pistavec[index] + 1);
 			EscolhePeca();
 		}
 		else
@@ -876,9 +877,15 @@ public class TrackEditorNetwork2 : MonoBehaviour
 
 			if (isTouching)
 			{
-				// GetTouch takes a list index, not a finger id, so this matches the starting
-				// finger only while they line up.
-				Touch t = Input.GetTouch(touchStart.fingerId);
+				// The touch of the finger that began, found by its id; with none, that finger has
+				// lifted.
+				Touch t = touchStart;
+				t.phase = TouchPhase.Ended;
+				foreach (Touch touch in Input.touches)
+				{
+					if (touch.fingerId == touchStart.fingerId)
+						t = touch;
+				}
 				if (t.phase == TouchPhase.Moved)
 				{
 					Ray lastTouchRay = mainCam.camera.ScreenPointToRay (lastTouchPos);
@@ -895,7 +902,7 @@ public class TrackEditorNetwork2 : MonoBehaviour
 			        }
 
 					Vector3 result = curTouchWorldPos - lastTouchWorldPos;
-					lastTouchPos = Input.mousePosition;
+					lastTouchPos = t.position;
 					result = new Vector3(-result.x,0,-result.z);
 					Debug.Log(result);
 					// Small moves are ignored, with a larger dead zone on screens 480 pixels wide
@@ -904,7 +911,7 @@ public class TrackEditorNetwork2 : MonoBehaviour
 					Screen.width > 480 && (Mathf.Abs(result.x) > 1.1f || Mathf.Abs(result.z) > 1.1f) )
 					mainCam.position = Vector3.Lerp(mainCam.position, mainCam.position + result,1);
 				}
-				else if (t.phase == TouchPhase.Ended)
+				else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 				{
 					isTouching = false;
 				}

@@ -2,8 +2,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class EditorTests : GameTest
+public class EditorTests : GameTest, System.IDisposable
 {
+	public void Dispose() { Application.platform = RuntimePlatform.LinuxPlayer; Input.touches = new Touch[0]; }
 	static MonoBehaviour Ed() { return (MonoBehaviour)Object.FindObjectOfType(typeof(TrackEditor)) ?? (MonoBehaviour)Object.FindObjectOfType(typeof(TrackEditorNetwork2)); }
 	static string Panel() { return ((UIPanelManager)GameObject.Find("panels").GetComponent<UIPanelManager>()).CurrentPanel.name; }
 	static Vector3 Cam() { return GameObject.Find("Main Camera").transform.position; }
@@ -17,6 +18,14 @@ public class EditorTests : GameTest
 		else Game.Do("tap SelecionaPeca_0", "tap Avancar", "tap Avancar", "tap ProximaPeca", "tap ProximaPeca", "tap SelecionaPeca_0", "tap Avancar", "tap Avancar", "tap PecaAnterior", "tap PecaAnterior", "tap SelecionaPeca_0");
 		Game.Do("tap Avancar", "tap Avancar");
 		Shell.Run(0.1f);
+	}
+
+	// One frame with these touches on a phone: finger id, phase, x (y 320), taps.
+	static void Toque(int dedo, TouchPhase fase, float x, int toques = 1)
+	{
+		Application.platform = RuntimePlatform.Android;
+		Input.touches = new[] { new Touch { fingerId = dedo, phase = fase, position = new Vector2(x, 320), deltaPosition = new Vector2(5, 0), tapCount = toques } };
+		Shell.Frame();
 	}
 
 	static void Salva(string nome)
@@ -49,6 +58,31 @@ public class EditorTests : GameTest
 		Game.Do("tap PecaAnterior", "tap SelecionaPeca_0", "tap Avancar");
 		Assert.Equal("ERROR", Panel());
 		Game.Shows("track 0|9, editing slot 1");
+	}
+
+	[Fact]
+	public void VoltarInBuildModeKeepsThePieceBeforeInBothEditors()
+	{
+		Game.Start("Editor");
+		Game.Do("tap SelecionaPeca_0", "tap Avancar", "tap ProximaPeca", "tap SelecionaPeca_0", "tap Voltar");
+		Game.Shows("track 1, editing slot 0");
+		Game.Start("EditorNetwork");
+		Game.Do("tap ProximaPeca", "tap Avancar", "tap ProximaPeca", "tap Voltar");
+		Game.Shows("track 1, editing slot 0", "panel pecas: PIECE 1");
+	}
+
+	[Fact]
+	public void AFullTrackLoadedReopensInBuildModeOnItsLastSlotInBothEditors()
+	{
+		string pista = string.Join("|", System.Linq.Enumerable.Repeat("0", 99)) + "|10";
+		foreach (bool rede in new[] { false, true })
+		{
+			Game.Start(rede ? "EditorNetwork" : "Editor");
+			PlayerPrefs.SetString(rede ? "F" : "F_track", pista);
+			PlayerPrefs.SetString("pistaNomes", "F");
+			Game.Do("tap LoadSaveDialog", "tap LoadDialog", "select listaDePistas 0", "tap LoadConfirmDialog", "tap LoadConfirm", "tap reopenTrack");
+			Game.Shows("label mode: BUILD MODE", "editing slot 99");
+		}
 	}
 
 	[Fact]
@@ -102,6 +136,38 @@ public class EditorTests : GameTest
 		Quaternion vista = GameObject.Find("Main Camera").transform.rotation;
 		Game.Do("hold 480 320", "hold 580 320", "hold 680 320", "release");
 		Assert.True(Quaternion.Angle(vista, GameObject.Find("Main Camera").transform.rotation) > 1);
+	}
+
+	[Fact]
+	public void OnAPhoneADragPansByTheFingerThatBeganInBothEditors()
+	{
+		foreach (string cena in new[] { "Editor", "EditorNetwork" })
+		{
+			Game.Start(cena);
+			Shell.Run(1.5f);
+			Vector3 antes = Cam();
+			// The first finger lifted: the one left has id 1, at index 0.
+			Toque(1, TouchPhase.Began, 480);
+			Toque(1, TouchPhase.Moved, 580);
+			Assert.True(Vector3.Distance(antes, Cam()) > 20);
+		}
+	}
+
+	[Fact]
+	public void OnAPhoneADragOrbitsByTheFingerThatBeganAndACancelledTouchEnds()
+	{
+		Game.Start("Editor");
+		Game.Do("tap ProximoModo", "tap ProximoModo");
+		Shell.Run(0.5f);
+		Quaternion vista = GameObject.Find("Main Camera").transform.rotation;
+		Toque(1, TouchPhase.Began, 480);
+		Toque(1, TouchPhase.Moved, 485);
+		Assert.True(Quaternion.Angle(vista, GameObject.Find("Main Camera").transform.rotation) > 1);
+		// Cancelled, then a double tap with the same id zooms out.
+		Toque(1, TouchPhase.Canceled, 485);
+		Toque(1, TouchPhase.Began, 485, 2);
+		Shell.Run(1);
+		Assert.True(Vector3.Distance(Cam(), ((OrbitCam)Object.FindObjectOfType(typeof(OrbitCam))).target) > 400);
 	}
 
 	[Fact]

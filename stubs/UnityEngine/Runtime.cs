@@ -40,7 +40,7 @@ namespace UnityEngine
 
 	public enum KeyCode { None, Escape, R }
 
-	public enum TouchPhase { Began, Moved, Ended }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{
