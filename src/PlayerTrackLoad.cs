@@ -139,8 +139,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 		
 		MudarLayout();
 
-        // With a single entry there is nowhere to move, so the next arrow is hidden as well.
-        if (Pistas.Length == 1)
+        // With a single entry, or none, there is nowhere to move, so the next arrow is hidden as well.
+        if (Pistas.Length <= 1)
         {
             setaNext.SetActiveRecursively(false);
         }
@@ -168,7 +168,7 @@ public class PlayerTrackLoad : MonoBehaviour {
 			Paidetodos = new GameObject("Paidetodos");
 		}
 		
-		if (Pistas[indicedaspistas] == null)
+		if (Pistas.Length == 0 || Pistas[indicedaspistas] == null)
 			return;
 			
 		pistavec = PlayerPrefsX.ConvertStringtoIntArray(Pistas[indicedaspistas]);
@@ -219,9 +219,9 @@ public class PlayerTrackLoad : MonoBehaviour {
                	}
 				transform.position = positione;
 				transform.rotation = rotatione;
+				//pai recebe as peças
+				pecascolocadas[i].transform.parent = Paidetodos.transform;
 			}
-		//pai recebe as peças
-		pecascolocadas[i].transform.parent = Paidetodos.transform;
 		}
 		
 		// centro, which Update spins, is placed at the middle of the x and z bounds at height 0.
@@ -284,6 +284,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 		if (PlayerPrefs.HasKey(Pistanomes[0]))
         {
 			pistavec = PlayerPrefsX.GetIntArray(Pistanomes[0]);
+			// GeraPistaM reads the entry shown, so the loaded layout takes its place.
+			Pistas[numerodapista] = string.Join("|", pistavec);
 		}
 	}
 
@@ -325,7 +327,9 @@ public class PlayerTrackLoad : MonoBehaviour {
 	
     void MudarLayout()
     {
-        Titulo.Text = Pistanomes[numerodapista];
+        // A records browser with no finished track has no entry to name.
+        if (Pistanomes.Length > 0)
+            Titulo.Text = Pistanomes[numerodapista];
 
 		if (moedas.Length > 0)
 		{

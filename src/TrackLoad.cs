@@ -68,7 +68,7 @@ public class TrackLoad : MonoBehaviour
 
         if (bestTime)
         {
-            bestTime.Text = HTRUtils.FmtTime(MainScript.MelhoresTempos[dificuldadeindexajust]);
+            bestTime.Text = HTRUtils.FmtTime(MainScript.MelhoresTempos[dificuldadeindexajust + numerodapista]);
         }
 
         if (numerodapista == 0)
@@ -94,7 +94,7 @@ public class TrackLoad : MonoBehaviour
 
             // Colocacoes holds placings starting at 1, with 0 meaning no result. The -1 makes that
             // -1, which falls to medal slot 3.
-            int colocacao = MainScript.Colocacoes[dificuldadeindexajust] - 1;
+            int colocacao = MainScript.Colocacoes[dificuldadeindexajust + numerodapista] - 1;
             moedas[colocacao >= 0 ? colocacao : 3].active = true;
         }
 
@@ -118,11 +118,12 @@ public class TrackLoad : MonoBehaviour
             // category before.
             pistaDesbloqueada[0] = MainScript.Colocacoes[dificuldadeindexajust - 1] == 1;
         }
-        botaoRace.SetActiveRecursively(pistaDesbloqueada[0]);
+        // numerodapista is kept when the records screen sends the player back to this track.
+        botaoRace.SetActiveRecursively(pistaDesbloqueada[numerodapista]);
 
         if (lockedText)
         {
-            lockedText.SetActiveRecursively(!pistaDesbloqueada[0]);
+            lockedText.SetActiveRecursively(!pistaDesbloqueada[numerodapista]);
         }
     }
 
@@ -188,8 +189,8 @@ public class TrackLoad : MonoBehaviour
                 }
                 this.transform.position = positione;
                 this.transform.rotation = rotatione;
+                pecascolocadas[i].transform.parent = Paidetodos.transform;
             }
-            pecascolocadas[i].transform.parent = Paidetodos.transform;
         }
 
         // The centre is the middle of the piece bounds on the XZ plane. The bounds start at 0, so
@@ -242,6 +243,8 @@ public class TrackLoad : MonoBehaviour
         if (PlayerPrefs.HasKey(Pistanome))
         {
             pistavec = PlayerPrefsX.GetIntArray(Pistanome);
+            // GeraPistaM reads the entry shown, so the loaded layout takes its place.
+            Pistas[numerodapista] = string.Join("|", pistavec);
         }
     }
 
@@ -259,8 +262,8 @@ public class TrackLoad : MonoBehaviour
         }
         else if (CarregaPista)
         {
-            // Loading tears down the old track, reads the saved layout, then builds track
-            // numerodapista. GeraPistaM reads Pistas again, so the layout just loaded is replaced.
+            // Loading tears down the old track, reads the saved layout into the entry of track
+            // numerodapista, then builds it.
             MataPistaF();
             CarregaPistaF();
             GeraPistaM(numerodapista);

@@ -169,10 +169,13 @@ public class TrackEd : MonoBehaviour
 
 		this.positione = this.transform.position;
 		this.rotatione = this.transform.rotation;
+		// A loaded layout may have more slots than pecascolocadas.
+		if (pecascolocadas.Length < pistavec.Length) {
+			Array.Resize (ref pecascolocadas, pistavec.Length);
+		}
 		int contador;
 		for (contador = 0; contador < pistavec.Length; contador++) {
-			// Negative entries mark empty slots and are skipped; pecascolocadas must be at least
-			// as long as pistavec here.
+			// Negative entries mark empty slots and are skipped.
 			if (pistavec [contador] >= 0) {
 				if (pecas [pistavec [contador]]) {
 					pecascolocadas [contador] = Instantiate (pecas [pistavec [contador]], positione, rotatione) as GameObject;
@@ -285,10 +288,9 @@ public class TrackEd : MonoBehaviour
 		this.transform.position = new Vector3 (0, 0, 0);
 		int contador;
 		for (contador = 0; contador < pistavec.Length; contador++) {
-			// Stops at the first empty slot, so pieces listed after a -1 are not destroyed here
-			// but only through Paidetodos.
+			// Empty slots are skipped, as the build skips them, so pieces listed after a -1 go too.
 			if (pistavec [contador] < 0) {
-				break;
+				continue;
 			}
 			if (pecas [pistavec [contador]]) {
 				DestroyImmediate (pecascolocadas [contador]);

@@ -176,7 +176,7 @@ public class TrackEdNetwork : MonoBehaviour
 		int contador;
 		for (contador = 0; contador < pistavec.Length; contador++) {
 			if (pistavec [contador] < 0) {
-				break;
+				continue;
 			}
 			// Bounds checks mirror the build so slots it skipped are not indexed here.
 			if (pistavec [contador] < pecas.Length && contador < pecascolocadas.Length && pecas [pistavec [contador]]) {

@@ -40,6 +40,27 @@ public class PlayerTracksTests : GameTest
 	}
 
 	[Fact]
+	public void TheRecordsBrowserWithNoClosedTrackShowsNoArrows()
+	{
+		Game.Start("TrackRecordsSelectionPlayer");
+		Salva("OPEN", "1|1|0");
+		Game.Start("TrackRecordsSelectionPlayer", true);
+		Game.Shows("!button next", "!button prev", "preview of 0 pieces");
+	}
+
+	[Fact]
+	public void TheRaceBuildsALoadedLayoutLongerThanItsPieceSlots()
+	{
+		PistaPlayerEd.pistaPlayerVec = PlayerPrefsX.ConvertStringtoIntArray(Tracks.Layouts[0]);
+		Game.Start("PistaPlayer");
+		TrackEd t = (TrackEd)Object.FindObjectOfType(typeof(TrackEd));
+		PlayerPrefs.SetString(t.Pistanome, string.Join("|", System.Linq.Enumerable.Repeat("0", 100)) + "|10");
+		t.CarregaPista = true;
+		Shell.Frame();
+		Assert.Equal(101, t.Paidetodos.transform.childCount);
+	}
+
+	[Fact]
 	public void ARaceOnAPlayerTrackSavesItsRecordPaysNoCoinsAndTheListShowsIt()
 	{
 		Game.Start("Menu");
