@@ -118,12 +118,14 @@ public class TrackLoad : MonoBehaviour
             // category before.
             pistaDesbloqueada[0] = MainScript.Colocacoes[dificuldadeindexajust - 1] == 1;
         }
-        // numerodapista is kept when the records screen sends the player back to this track.
-        botaoRace.SetActiveRecursively(pistaDesbloqueada[numerodapista]);
+        // numerodapista is kept when the records screen sends the player back to this track. The
+        // records browser (no medals) locks none, as next and prev show.
+        bool desbloqueada = moedas.Length == 0 || pistaDesbloqueada[numerodapista];
+        botaoRace.SetActiveRecursively(desbloqueada);
 
         if (lockedText)
         {
-            lockedText.SetActiveRecursively(!pistaDesbloqueada[numerodapista]);
+            lockedText.SetActiveRecursively(!desbloqueada);
         }
     }
 
