@@ -62,7 +62,6 @@ namespace UnityEngine
 		static Vector3 lastMouse;
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int i) { return touches[i]; }
 
 		// Host side: what the player does, seen from the next frame on.
 		public static void Hold(float x, float y)
