@@ -39,7 +39,7 @@ public class CommonData: MonoBehaviour,IComparable {
 		}
 	}
 	void OnSerializeNetworkView(BitStream stream,NetworkMessageInfo info){
-		int positi=0;
+		int playernv=0;
 		bool ready=false;
 		int TotalTIM=0;
 		int LapTIM = 0;
@@ -49,7 +49,7 @@ public class CommonData: MonoBehaviour,IComparable {
 		int distv=0;
 		
 		if(stream.isWriting){
-			positi=playern;
+			playernv=playern;
 			ready=clientready;
 			TotalTIM=(int) (TotalTime *10000);
 			LapTIM = (int)(LapTime * 10000);
@@ -57,7 +57,7 @@ public class CommonData: MonoBehaviour,IComparable {
 			distv =  (int)(distancia * 10000);
 			WaysPassedv = WaysPassed;
 			Lapv = Lap;
-			stream.Serialize(ref positi);
+			stream.Serialize(ref playernv);
 			stream.Serialize(ref ready);
 			stream.Serialize(ref TotalTIM);
 			stream.Serialize(ref LapTIM);
@@ -68,7 +68,7 @@ public class CommonData: MonoBehaviour,IComparable {
 			stream.Serialize(ref distv);
 		}
 		else{
-				stream.Serialize(ref positi);
+				stream.Serialize(ref playernv);
 				stream.Serialize(ref ready);
 				stream.Serialize(ref TotalTIM);
 				stream.Serialize(ref LapTIM);
@@ -76,7 +76,7 @@ public class CommonData: MonoBehaviour,IComparable {
 				stream.Serialize(ref WaysPassedv);
 				stream.Serialize(ref Lapv);
 				stream.Serialize(ref distv);
-				playern= positi;
+				playern= playernv;
 				clientready=ready;
 				TotalTime=TotalTIM/10000f;
 				LapTime = LapTIM/10000f;
@@ -184,39 +184,39 @@ public class CommonData: MonoBehaviour,IComparable {
 	public int CompareTo(object obj) {
         if (obj == null)  return 1;
          
-		CommonData otherTemperature = (CommonData)obj;
+		CommonData otherData = (CommonData)obj;
         
 		if (LapTime == float.PositiveInfinity)
 		{
-			if (LapTime == otherTemperature.LapTime) return 0; 
+			if (LapTime == otherData.LapTime) return 0; 
 			else return 1; 
 		}
-		if (otherTemperature.LapTime == float.PositiveInfinity)
+		if (otherData.LapTime == float.PositiveInfinity)
  		{
 			return -1;
 		}
 		
 		if (finish == true)
 		{
-			if (otherTemperature.finish == false) return -1; 
+			if (otherData.finish == false) return -1; 
 			
-			if (otherTemperature.TotalTime > TotalTime) return -1; 
-			else if (otherTemperature.TotalTime < TotalTime) return 1; 
+			if (otherData.TotalTime > TotalTime) return -1; 
+			else if (otherData.TotalTime < TotalTime) return 1; 
 		}
 		else
 		{
-			if (otherTemperature.finish == true) return 1; 
+			if (otherData.finish == true) return 1; 
 			
-			if (otherTemperature.Lap > Lap) return 1; 
-			if (otherTemperature.Lap < Lap) return -1; 
+			if (otherData.Lap > Lap) return 1; 
+			if (otherData.Lap < Lap) return -1; 
 			
-			if (otherTemperature.WaysPassed > WaysPassed) return 1; 
-			if (otherTemperature.WaysPassed < WaysPassed) return -1; 
+			if (otherData.WaysPassed > WaysPassed) return 1; 
+			if (otherData.WaysPassed < WaysPassed) return -1; 
 			
 			//equal LapCount so now check distance to waypoint
-			if (otherTemperature.Lap == Lap && otherTemperature.WaysPassed == WaysPassed && otherTemperature.distancia < distancia) return 1; 
-			if (otherTemperature.Lap == Lap && otherTemperature.WaysPassed == WaysPassed && otherTemperature.distancia > distancia) return -1; 
-			if (otherTemperature.Lap == Lap && otherTemperature.WaysPassed == WaysPassed && otherTemperature.distancia == distancia) return 0; 
+			if (otherData.Lap == Lap && otherData.WaysPassed == WaysPassed && otherData.distancia < distancia) return 1; 
+			if (otherData.Lap == Lap && otherData.WaysPassed == WaysPassed && otherData.distancia > distancia) return -1; 
+			if (otherData.Lap == Lap && otherData.WaysPassed == WaysPassed && otherData.distancia == distancia) return 0; 
 		}
 		return 0;
     }

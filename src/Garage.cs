@@ -115,13 +115,13 @@ using UnityEngine;
 		
 		// Preview stats start from the equipped parts; the active category is then replaced by the
 		// item currently browsed, so the sliders preview it before buying.
-		float backPS4 = MainScript.Equipamentos[4], backChassi = MainScript.Equipamentos[1], backCar = MainScript.Equipamentos[0], backMotor = MainScript.Equipamentos[8];		
+		float backWheel = MainScript.Equipamentos[4], backChassi = MainScript.Equipamentos[1], backCar = MainScript.Equipamentos[0], backMotor = MainScript.Equipamentos[8];		
 				
 		switch(panelManager.CurrentPanel.index){
 			case 2: backCar = carpanel.CurrentPanel.index-1;break;
 			case 3:backChassi = chassipanel.CurrentPanel.index-1;break;
 			case 4:backMotor = motorpanel.CurrentPanel.index-1;break;
-			case 5:backPS4 = wheelpanel.CurrentPanel.index-1;break;
+			case 5:backWheel = wheelpanel.CurrentPanel.index-1;break;
 		}
 		
 		// Integer-valued floats are used, so backCar/35 is a real division; e.g. chassis 0, engine
@@ -130,7 +130,7 @@ using UnityEngine;
 		handling.Value = (1 + backChassi + backMotor/2)/8f/1.4f + (backCar/35);
 		// The wheel counts twice; the Equipamentos[5] and [6] terms add into the sum even though
 		// no garage panel sets those entries.
-		grip.Value = (1 + backChassi + backPS4  + backPS4  + MainScript.Equipamentos[5]/2  + MainScript.Equipamentos[6]/2)/15f;
+		grip.Value = (1 + backChassi + backWheel  + backWheel  + MainScript.Equipamentos[5]/2  + MainScript.Equipamentos[6]/2)/15f;
 		
 		
 		bool onBack = false;

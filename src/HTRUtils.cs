@@ -12,10 +12,10 @@ public class HTRUtils
 	/// </summary>
 	public static string FmtTime(float a)
 	{
-		int minutos = Mathf.FloorToInt(a);
-		int t = Mathf.FloorToInt((a - minutos) * 100);
-		int s = minutos % 60;
-		return (minutos / 60) + ":" + (s < 10 ? "0" : "") + s + "." + (t < 10 ? "0" : "") + t;
+		int totalSegundos = Mathf.FloorToInt(a);
+		int t = Mathf.FloorToInt((a - totalSegundos) * 100);
+		int s = totalSegundos % 60;
+		return (totalSegundos / 60) + ":" + (s < 10 ? "0" : "") + s + "." + (t < 10 ? "0" : "") + t;
 	}
 
 	/// <summary>

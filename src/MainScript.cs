@@ -66,10 +66,10 @@ public class MainScript : MonoBehaviour {
 	
 	public static int getIndex(string s)
 	{
-		int olya;
-		if (int.TryParse(s.Remove(0, 5), out olya))
+		int numero;
+		if (int.TryParse(s.Remove(0, 5), out numero))
 		{
-			return olya;	
+			return numero;	
 		}
 		else
 		{
@@ -79,10 +79,10 @@ public class MainScript : MonoBehaviour {
 	
 	public static string getNext (string s)
 	{
-		int olya;
-		if (int.TryParse(s.Remove(0, 5), out olya))
+		int numero;
+		if (int.TryParse(s.Remove(0, 5), out numero))
 		{
-			return cenasGameplay[olya +1];
+			return cenasGameplay[numero +1];
 		}
 		else
 		return "Menu";

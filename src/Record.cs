@@ -293,62 +293,62 @@ public class Record
     }
 
     /// <summary>
-    /// Unlike GetCarGameObject, this reloads on every call, into a local that hides the
-    /// mCarGameObject field, so the icon never takes the cached car model's place. The id
-    /// order here differs from the model and texture order, and it includes id 12.
+    /// Unlike GetCarGameObject, this reloads on every call, into a local, so the icon never takes
+    /// the cached car model's place. The id order here differs from the model and texture order,
+    /// and it includes id 12.
     /// </summary>
     public GameObject GetCarIconeGameObject()
     {
-        GameObject mCarGameObject = null;
+        GameObject icone = null;
         if (mCarId >= 0)
         {
             switch (mCarId)
             {
                 case 0:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone orient", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone orient", typeof(GameObject));
                     break;
                 case 1:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone trotter", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone trotter", typeof(GameObject));
                     break;
                 case 2:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone luxe", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone luxe", typeof(GameObject));
                     break;
                 case 3:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone snake", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone snake", typeof(GameObject));
                     break;
                 case 4:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone speedX", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone speedX", typeof(GameObject));
                     break;
                 case 5:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone stealth", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone stealth", typeof(GameObject));
                     break;
                 case 6:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone daytona", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone daytona", typeof(GameObject));
                     break;
                 case 7:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone champion", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone champion", typeof(GameObject));
                     break;
                 case 8:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone formula", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone formula", typeof(GameObject));
                     break;
                 case 9:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone rita", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone rita", typeof(GameObject));
                     break;
                 case 10:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone fort", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone fort", typeof(GameObject));
                     break;
                 case 11:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone lee", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone lee", typeof(GameObject));
                     break;
                 case 12:
-                    mCarGameObject = (GameObject)Resources.Load("icones carros/icone maranello", typeof(GameObject));
+                    icone = (GameObject)Resources.Load("icones carros/icone maranello", typeof(GameObject));
                     break;
                 default:
                     break;
             }
         }
 
-        return mCarGameObject;
+        return icone;
     }
 
     public void SetCountry(String mCountry)

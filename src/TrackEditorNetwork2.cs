@@ -485,13 +485,13 @@ public class TrackEditorNetwork2 : MonoBehaviour
 		
 		if(PlayerPrefs.HasKey(Pistanome))
 		{
-			int[] Psize = PlayerPrefsX.GetIntArray(Pistanome);
+			int[] pistaSalva = PlayerPrefsX.GetIntArray(Pistanome);
 			// A saved array longer than pistavec would overrun it; the rest is cleared back to -1.
-			for(int i=0; i<Psize.Length; i++)
+			for(int i=0; i<pistaSalva.Length; i++)
 			{
-				pistavec[i] = Psize[i];
+				pistavec[i] = pistaSalva[i];
 			}
-			for(int i=Psize.Length; i<pistavec.Length; i++)
+			for(int i=pistaSalva.Length; i<pistavec.Length; i++)
 			{
 				pistavec[i] = -1;	
 			}

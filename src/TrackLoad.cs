@@ -45,11 +45,11 @@ public class TrackLoad : MonoBehaviour
     /// </summary>
     string formata(float a)
     {
-        int minutos = Mathf.FloorToInt(a);
+        int totalSegundos = Mathf.FloorToInt(a);
 
-        int m = minutos / 60;
-        int s = (minutos % 60);
-        int t = Mathf.FloorToInt((a - minutos) * 100);
+        int m = totalSegundos / 60;
+        int s = (totalSegundos % 60);
+        int t = Mathf.FloorToInt((a - totalSegundos) * 100);
 
 
         string secText = (s < 10 ? "0" : "") + s;
