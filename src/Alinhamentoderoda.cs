@@ -80,11 +80,11 @@ public class Alinhamentoderoda : MonoBehaviour {
 		Malha.transform.rotation= CorrespondingCollider.transform.rotation * Quaternion.Euler(RotationValue, CorrespondingCollider.steerAngle, 0);
 		// rpm × 6 gives degrees per second, as one revolution per minute is 360 / 60 = 6 degrees
 		// per second; RotationValue keeps growing without wrapping.
-		RotationValue+= CorrespondingCollider.rpm * (6) * Time.deltaTime;
+		RotationValue+= CorrespondingCollider.rpm * 6 * Time.deltaTime;
 			
 			
-			WheelHit hittt;
-			CorrespondingCollider.GetGroundHit(out hittt);
+			WheelHit groundHit;
+			CorrespondingCollider.GetGroundHit(out groundHit);
 		
 
 	}

@@ -33,7 +33,7 @@ public class CheckEarnedCoins : MonoBehaviour
 		
 		if (userBalance > 0) {
 			if (requestedSpentPoints) {
-				if ((responses & 8) != 0) {
+				if ((responses & TapjoyResponseCode.SPEND_TAP_POINTS) != 0) {
 					requestedSpentPoints = false;
 					elapsedTime = 0;  
 					MainScript.grana += userBalance;
@@ -44,7 +44,7 @@ public class CheckEarnedCoins : MonoBehaviour
 					// Saved immediately, so the credited coins persist in PlayerPrefs.
 					PlayerPrefs.SetInt ("grana", MainScript.grana);
 						
-				} else if (TapjoyManager.GetInstance().DidRequestFailed(8) )
+				} else if (TapjoyManager.GetInstance().DidRequestFailed(TapjoyResponseCode.SPEND_TAP_POINTS) )
 				{
 					Debug.Log("An error ocurred in the network connection.\nPlease try again later");
 					// The balance is still positive, so the next frame issues a new spend request.
@@ -59,13 +59,13 @@ public class CheckEarnedCoins : MonoBehaviour
 		{
 			if(requestedGetPoints)
 			{
-				if( (responses & 4) != 0)
+				if( (responses & TapjoyResponseCode.TAP_POINTS) != 0)
 				{
 					userBalance = TapjoyManager.GetInstance().GetTotalTapPoints() ;
 					requestedGetPoints = false;
 					elapsedTime = 0;
 					Debug.Log("User balance: " + userBalance);
-				} else if( TapjoyManager.GetInstance().DidRequestFailed(4) )
+				} else if( TapjoyManager.GetInstance().DidRequestFailed(TapjoyResponseCode.TAP_POINTS) )
 				{
 					elapsedTime = 0;
 				}
@@ -77,7 +77,7 @@ public class CheckEarnedCoins : MonoBehaviour
 				TapjoyManager.GetInstance().RequestGetTapPoints();
 				requestedGetPoints = true;
 				elapsedTime = 0;
-				if(TapjoyManager.GetInstance().DidRequestFailed(1) )
+				if(TapjoyManager.GetInstance().DidRequestFailed(TapjoyResponseCode.FEATURED_APP) )
 				{
 					TapjoyManager.GetInstance().RequestGetFeaturedApp();
 				}

@@ -84,7 +84,6 @@ public class IACar : MonoBehaviour {
 		float fixe = Time.fixedDeltaTime/6;		
 		
 		Vector3 forw = transform.TransformDirection (Vector3.forward);
-		Vector3 right = transform.TransformDirection(Vector3.left);
 		
 		
 		float acel = rigidbody.velocity.magnitude;

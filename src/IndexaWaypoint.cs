@@ -16,16 +16,16 @@ public class IndexaWaypoint : MonoBehaviour {
 	}
 	
 
-	public int kgkgilh; 
+	public int contador; 
 	// Update is called once per frame
 	void Update () {
 	if(ativa ){ ;
 
-	GameObject lago = GameObject.Find( "largada");
+	GameObject largada = GameObject.Find( "largada");
 	string[] finishes = new string[] {"W1u","W2u","W3u","W4u"}; 
 
 	for( int i = 0 ; i < finishes.Length ; i++){
-		GameObject p = lago.transform.FindChild( finishes[i] ).gameObject;
+		GameObject p = largada.transform.FindChild( finishes[i] ).gameObject;
 		bool primeira = true;
 		GameObject aux = p;
 		int pista = 0, curva=0 ;
@@ -34,9 +34,9 @@ public class IndexaWaypoint : MonoBehaviour {
 		while( primeira  || aux != p )
 		{
 			primeira = false;
-			nextWay aux2 = (nextWay) aux.GetComponent<nextWay>();
+			nextWay way = aux.GetComponent<nextWay>();
 			
-			string Name = aux2.transform.parent.gameObject.name;
+			string Name = way.transform.parent.gameObject.name;
 			if(!Name.Equals(Pname))
 			{	curva++;
 				pista=0;
@@ -47,9 +47,9 @@ public class IndexaWaypoint : MonoBehaviour {
 			// The index is curva*100+pista: curva rises whenever the walk reaches a new parent,
 			// and pista counts within that parent. Waypoints under largada get 1, 2 and so on; the
 			// next parent's waypoints get 100, 101.
-			aux2.index= curva*100+ pista ;
-			aux = aux2.Proximo;
-			kgkgilh++;
+			way.index= curva*100+ pista ;
+			aux = way.Proximo;
+			contador++;
 			Pname=Name;
 	    }
 	    }

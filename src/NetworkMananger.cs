@@ -185,7 +185,7 @@ public class NetworkMananger : MonoBehaviour {
 		}else
 		{
 			Debug.Log("Successfully diconnected from the server");
-			Application.LoadLevel(Application.loadedLevelName.ToString());
+			Application.LoadLevel(Application.loadedLevelName);
 		}
 	}
 
@@ -286,7 +286,7 @@ public class NetworkMananger : MonoBehaviour {
 		errorMessage = string.Empty;
 		panelManager.BringIn("CREATE JOIN");
 		Disconect();
-		Application.LoadLevel(Application.loadedLevelName.ToString());
+		Application.LoadLevel(Application.loadedLevelName);
 	}
 }
 
@@ -299,12 +299,12 @@ public class Host:System.IComparable{
 		this.ping = ping;
 	}
 	public int CompareTo(object obj) {
-		Host otherTemperature = (Host)obj;
+		Host otherHost = (Host)obj;
 		// Fastest ping first, unfinished pings after the finished ones.
-        if (otherTemperature.ping.isDone == true)
+        if (otherHost.ping.isDone == true)
         {
 			if (!this.ping.isDone) return 1;
-			return this.ping.time.CompareTo(otherTemperature.ping.time);
+			return this.ping.time.CompareTo(otherHost.ping.time);
 		}
 		return this.ping.isDone ? -1 : 0;
     }

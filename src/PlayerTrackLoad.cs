@@ -50,13 +50,13 @@ public class PlayerTrackLoad : MonoBehaviour {
     {
 		// tempo is in seconds. Example: 75.456 gives 75 whole seconds, which is 1 minute, 15
 		// seconds and 45 hundredths, shown as 1:15.45.
-		int minutes = Mathf.FloorToInt(tempo);
+		int totalSegundos = Mathf.FloorToInt(tempo);
 		
-        int minuto = minutes / 60;
-        int segundo = minutes % 60;
-        int milisegundo = Mathf.FloorToInt((tempo - minutes) * 100);
-        string segundod = (segundo >= 10) ? (string.Empty) : (string.Empty + "0");
-        string milisegundod = (milisegundo >= 10) ? (string.Empty) : (string.Empty + "0");
+        int minuto = totalSegundos / 60;
+        int segundo = totalSegundos % 60;
+        int milisegundo = Mathf.FloorToInt((tempo - totalSegundos) * 100);
+        string segundod = (segundo >= 10) ? string.Empty : "0";
+        string milisegundod = (milisegundo >= 10) ? string.Empty : "0";
         string formatTime = minuto + ":" + segundod + segundo + "." + milisegundod + milisegundo;
 
         return formatTime;
@@ -76,8 +76,8 @@ public class PlayerTrackLoad : MonoBehaviour {
             // Deactivating the parent recursively and then reactivating only the parent hides
             // every coin while the container itself stays active.
             paidasMoedas = moedas[0].transform.parent;
-            ((Transform)paidasMoedas).gameObject.SetActiveRecursively(false);
-            ((Transform)paidasMoedas).gameObject.active = true;
+            paidasMoedas.gameObject.SetActiveRecursively(false);
+            paidasMoedas.gameObject.active = true;
         }
 
 		string[] pistanomes = PlayerPrefsX.GetStringArray("pistaNomes",string.Empty,0);
@@ -363,8 +363,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 
 		if (moedas.Length > 0)
 		{
-			((Transform)paidasMoedas).gameObject.SetActiveRecursively(false);
-			((Transform)paidasMoedas).gameObject.active = true;
+			paidasMoedas.gameObject.SetActiveRecursively(false);
+			paidasMoedas.gameObject.active = true;
 			bestTime.Text = HTRUtils.FmtTime(PlayerPrefs.GetFloat(Pistanomes[numerodapista] + "_record"));
 		}
 
@@ -389,8 +389,8 @@ public class PlayerTrackLoad : MonoBehaviour {
 
 		if (moedas.Length > 0)
 		{
-			((Transform)paidasMoedas).gameObject.SetActiveRecursively(false);
-			((Transform)paidasMoedas).gameObject.active = true;
+			paidasMoedas.gameObject.SetActiveRecursively(false);
+			paidasMoedas.gameObject.active = true;
 			bestTime.Text = HTRUtils.FmtTime(PlayerPrefs.GetFloat(Pistanomes[numerodapista] + "_record"));
 		}
 

@@ -42,7 +42,6 @@ public class ServerControl : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		listaDePistasOri.ClearList(true);
-		string[] videoModes =  nomedaspistasoriginais;
 		
 		playersnumbers= new int[4];
 		int i ;
@@ -52,12 +51,12 @@ public class ServerControl : MonoBehaviour {
 		
 		// The first built-in track is always listed; each later name t appears only if
 		// MainScript.Colocacoes[t-1] is 1, e.g. the third name needs Colocacoes[1] to be 1.
-		UIListItem item = (UIListItem)listaDePistasOri.CreateItem( itemDaListaori , videoModes[0]);
-		item.Data = videoModes[0];
-		for( int t = 1 ; t < videoModes.Length ; t++){
+		UIListItem item = (UIListItem)listaDePistasOri.CreateItem( itemDaListaori , nomedaspistasoriginais[0]);
+		item.Data = nomedaspistasoriginais[0];
+		for( int t = 1 ; t < nomedaspistasoriginais.Length ; t++){
 			if(MainScript.Colocacoes[t-1] == 1){
-			item = (UIListItem)listaDePistasOri.CreateItem( itemDaListaori , videoModes[t]);
-			item.Data = videoModes[t];
+			item = (UIListItem)listaDePistasOri.CreateItem( itemDaListaori , nomedaspistasoriginais[t]);
+			item.Data = nomedaspistasoriginais[t];
 			}
 		}
 	}

@@ -28,7 +28,7 @@ public class TestaTrack : MonoBehaviour
 		testTrackCam.gameObject.SetActiveRecursively(true);
 		
 		// With ints, Range yields 0 to 19, and modulo 4 picks each lane five times out of twenty.
-		int i = (int) Random.Range(0,20) % 4;
+		int i = Random.Range(0,20) % 4;
 		
 		Vector3 pos = transform.position;
 		pos.x = Waypoints[i].transform.position.x;

@@ -96,14 +96,13 @@ public class TrackEditor : MonoBehaviour
 		maxTrackPos = Vector3.zero;
 		// Each row is one page of the piece panel and each column one of its four buttons; the
 		// page index minus one picks the row.
-		int[,] setDePecas2 = new int[, ]
+		setDePecas = new int[, ]
 		{
 			{1,2,12,21},
 			{3,4,13,20},
 			{0,7,6,5},
 			{9,11,16,17}
 		};
-		setDePecas = setDePecas2;
 		proximapeca = 0;
 		// A name already set means a track was chosen before this scene loaded, so it is loaded
 		// and shown in view mode instead of starting a new build.
@@ -309,8 +308,8 @@ public class TrackEditor : MonoBehaviour
 		minTrackPos = Vector3.zero;
 		// The cursor restarts at this object's own pose. MataPistaF moves it to largadapivo before
 		// each rebuild.
-		positione = base.transform.position;
-		rotatione = base.transform.rotation;
+		positione = transform.position;
+		rotatione = transform.rotation;
 		for (int i = 0; i < pistavec.Length; i++)
 		{
 			// Slots below zero are skipped, not treated as the end, so no piece spawns for them.
@@ -423,8 +422,8 @@ public class TrackEditor : MonoBehaviour
 					angulo = pecascolocadas[i].transform.Find("locator1").transform.rotation.eulerAngles;
 					rotatione = Quaternion.Euler(angulo);
 				}
-				base.transform.position = positione;
-				base.transform.rotation = rotatione;
+				transform.position = positione;
+				transform.rotation = rotatione;
 			}
 		}
 		// Spawned pieces become children of Paidetodos, which is then moved to largadapivo,
@@ -450,8 +449,8 @@ public class TrackEditor : MonoBehaviour
 	{
 		MataPista = false;
 		positione = largadapivo.transform.position;
-		base.transform.rotation = Quaternion.Euler(Vector3.zero);
-		base.transform.position = largadapivo.transform.position;
+		transform.rotation = Quaternion.Euler(Vector3.zero);
+		transform.position = largadapivo.transform.position;
 		for (int i = 0; i < pistavec.Length; i++)
 		{
 			if (pistavec[i] < 0)
@@ -516,8 +515,8 @@ public class TrackEditor : MonoBehaviour
 		// New names are added to the end of the name list, which the load list shows newest first.
 		// When the name is already listed, the shifted copy is not written back.
 		string[] nomesDasPistas = PlayerPrefsX.GetStringArray("pistaNomes", string.Empty, 0);
-		length = System.Array.IndexOf<string>(nomesDasPistas, Pistanome);
-		if (length < 0)
+		int trackIndex = System.Array.IndexOf<string>(nomesDasPistas, Pistanome);
+		if (trackIndex < 0)
 		{
 			string[] novaListaDeNomes = new string[nomesDasPistas.Length + 1];
 			System.Array.Copy(nomesDasPistas, novaListaDeNomes, nomesDasPistas.Length);
@@ -526,15 +525,14 @@ public class TrackEditor : MonoBehaviour
 		}
 		else
 		{
-			for (int i = length; i < nomesDasPistas.Length - 1; i++)
+			for (int i = trackIndex; i < nomesDasPistas.Length - 1; i++)
 			{
 				nomesDasPistas[i] = nomesDasPistas[i + 1];
 			}
-			nomesDasPistas[length] = Pistanome;
+			nomesDasPistas[trackIndex] = Pistanome;
 		}
 		// Saving a track under a name resets that name's stored record to 0.
-		string rightkey = Pistanome + "_record";
-		PlayerPrefs.SetFloat(rightkey, 0f);
+		PlayerPrefs.SetFloat(Pistanome + "_record", 0f);
 	}
 
 	void CarregaPistaF()
@@ -542,14 +540,14 @@ public class TrackEditor : MonoBehaviour
 		CarregaPista = false;
 		if (PlayerPrefs.HasKey(Pistanome + "_track"))
 		{
-			int[] chkpts = PlayerPrefsX.GetIntArray(Pistanome + "_track");
+			int[] pistaSalva = PlayerPrefsX.GetIntArray(Pistanome + "_track");
 			// Assumes the stored array is no longer than pistavec. Slots after the loaded pieces
 			// are reset to -1.
-			for (int i = 0; i < chkpts.Length; i++)
+			for (int i = 0; i < pistaSalva.Length; i++)
 			{
-				pistavec[i] = chkpts[i];
+				pistavec[i] = pistaSalva[i];
 			}
-			for (int i = chkpts.Length; i < pistavec.Length; i++)
+			for (int i = pistaSalva.Length; i < pistavec.Length; i++)
 			{
 				pistavec[i] = -1;
 			}
@@ -1016,20 +1014,20 @@ public class TrackEditor : MonoBehaviour
 			if (isTouching)
 			{
 				// The touch of the finger that started, found by its id; with none, that finger has lifted.
-				Touch touch2 = touchStart;
-				touch2.phase = TouchPhase.Ended;
+				Touch t = touchStart;
+				t.phase = TouchPhase.Ended;
 				foreach (Touch touch in Input.touches)
 				{
 					if (touch.fingerId == touchStart.fingerId)
 					{
-						touch2 = touch;
+						t = touch;
 					}
 				}
-				if (touch2.phase == TouchPhase.Moved)
+				if (t.phase == TouchPhase.Moved)
 				{
 					Ray lastTouchRay = mainCam.camera.ScreenPointToRay(lastTouchPos);
-					Ray curTouchRay = mainCam.camera.ScreenPointToRay(touch2.position);
-					RaycastHit hit = default(RaycastHit);
+					Ray curTouchRay = mainCam.camera.ScreenPointToRay(t.position);
+					RaycastHit hit;
 					// Layers 8 and 9 are ignored as drag surfaces. If the current point lands on
 					// them, this frame's drag is dropped.
 					if (Physics.Raycast(lastTouchRay, out hit) && hit.collider.gameObject.layer != 8 && hit.collider.gameObject.layer != 9)
@@ -1048,7 +1046,7 @@ public class TrackEditor : MonoBehaviour
 						}
 					}
 					Vector3 translation = curTouchWorldPos - lastTouchWorldPos;
-					lastTouchPos = touch2.position;
+					lastTouchPos = t.position;
 					translation = new Vector3(-translation.x, 0f, -translation.z);
 					Debug.Log(translation);
 					// Touch drags under the threshold are ignored to filter jitter. Narrow screens
@@ -1059,7 +1057,7 @@ public class TrackEditor : MonoBehaviour
 						mainCam.position = Vector3.Lerp(mainCam.position, mainCam.position + translation, 1f);
 					}
 				}
-				else if (touch2.phase == TouchPhase.Ended || touch2.phase == TouchPhase.Canceled)
+				else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 				{
 					isTouching = false;
 				}
@@ -1088,7 +1086,7 @@ public class TrackEditor : MonoBehaviour
 				{
 					Ray lastTouchRay = mainCam.camera.ScreenPointToRay(lastTouchPos);
 					Ray curTouchRay = mainCam.camera.ScreenPointToRay(Input.mousePosition);
-					RaycastHit hit = default(RaycastHit);
+					RaycastHit hit;
 					if (Physics.Raycast(lastTouchRay, out hit) && hit.collider.gameObject.layer != 8 && hit.collider.gameObject.layer != 9)
 					{
 						lastTouchWorldPos = hit.point + Vector3.up * zoom;

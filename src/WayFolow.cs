@@ -63,8 +63,7 @@ public class WayFolow : MonoBehaviour{
 	bool jump =false;
 	// After a jump waypoint (reduce -2), arrival is judged in the XZ plane only, ignoring height.
 	if(pulando){
-		  Vector3 ss = this.transform.position;
-		if(Vector2.Distance(new Vector2(ss.x,this.transform.position.z),
+		if(Vector2.Distance(new Vector2(this.transform.position.x,this.transform.position.z),
 		new Vector2(WayPoint.transform.position.x,WayPoint.transform.position.z)) < folga)
 		
 		jump=true;

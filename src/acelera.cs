@@ -127,8 +127,7 @@ public class acelera : MonoBehaviour
 		Transform guia = thiswayfolow.transform;
 		if(guia.parent == transform && guia.localPosition != Vector3.zero)
 		{
-			Vector3 onde = guia.position;
-			transform.position = onde;
+			transform.position = guia.position;
 			guia.localPosition = Vector3.zero;
 		}
 		if(velocity > 0)
