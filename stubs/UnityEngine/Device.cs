@@ -7,15 +7,15 @@ namespace UnityEngine
 {
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get { return HTRDevice.Id; } }
+		public static string deviceUniqueIdentifier { get { return ThisDevice.Id; } }
 	}
 
 	public static class iPhoneSettings
 	{
-		public static string uniqueIdentifier { get { return HTRDevice.Id; } }
+		public static string uniqueIdentifier { get { return ThisDevice.Id; } }
 	}
 
-	static class HTRDevice
+	static class ThisDevice
 	{
 		internal static string Id { get { return (Environment.MachineName + "-" + Environment.UserName).ToLowerInvariant(); } }
 	}

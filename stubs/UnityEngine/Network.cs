@@ -24,10 +24,10 @@ namespace UnityEngine
 
 	public struct NetworkViewID
 	{
-		internal int owner, id;
-		public NetworkPlayer ownerPlayer { get { return new NetworkPlayer(owner); } }
-		public bool isMine { get { return owner == Network.player.id; } }
-		public override string ToString() { return owner + ":" + id; }
+		internal int ownerId, id;
+		public NetworkPlayer owner { get { return new NetworkPlayer(ownerId); } }
+		public bool isMine { get { return ownerId == Network.player.id; } }
+		public override string ToString() { return ownerId + ":" + id; }
 	}
 
 	public struct NetworkMessageInfo { }
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public NetworkStateSynchronization stateSynchronization = NetworkStateSynchronization.ReliableDeltaCompressed;
 		public NetworkViewID viewID;
 		public bool isMine { get { return viewID.isMine; } }
-		public NetworkPlayer owner { get { return viewID.ownerPlayer; } }
+		public NetworkPlayer owner { get { return viewID.owner; } }
 		public void RPC(string name, RPCMode mode, params object[] args) { NetworkPeer.Rpc(this, name, mode, null, args); }
 		public void RPC(string name, NetworkPlayer target, params object[] args) { NetworkPeer.Rpc(this, name, RPCMode.Others, target, args); }
 	}

@@ -299,7 +299,7 @@ namespace UnityEngine
 		{
 			GameObject copy = (GameObject)Object.Instantiate(prefab, position, rotation);
 			foreach (NetworkView v in copy.GetComponentsInChildren<NetworkView>(true))
-				v.viewID = new NetworkViewID { owner = owner, id = id++ };
+				v.viewID = new NetworkViewID { ownerId = owner, id = id++ };
 			return copy;
 		}
 
@@ -427,7 +427,7 @@ namespace UnityEngine
 			foreach (GameObject g in Engine.Objects.ToArray())
 			{
 				NetworkView v = g.GetComponent<NetworkView>();
-				if (v != null && v.viewID.id != 0 && v.viewID.owner == owner) Object.Destroy(g);
+				if (v != null && v.viewID.id != 0 && v.viewID.ownerId == owner) Object.Destroy(g);
 			}
 		}
 
