@@ -147,6 +147,6 @@ public static partial class Scenes
 			return controles.active ? "arrows " + (c == Color.yellow ? "yellow" : c == Color.green ? "green" : c == Color.red ? "red" : "white") : null;
 		});
 		Watch(() => "camera at " + cam.transform.position + (testCam.gameObject.active ? ", test camera at " + testCam.transform.position : ""));
-		WatchSoundAndFade();
+		WatchSounds();
 	}
 }

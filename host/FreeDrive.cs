@@ -164,8 +164,7 @@ public static partial class Scenes
 			GameObject roda = Build.Obj("roda " + nomes[i], g.transform, at);
 			rodas[i] = Build.Add<WheelCollider>(roda, w => { w.radius = 2; w.suspensionDistance = 0.5f; });
 			GameObject malha = Build.Art("malha " + nomes[i], g.transform, at);
-			WheelCollider w0 = rodas[i];
-			Build.Add<Alinhamentoderoda>(roda, a => { a.CorrespondingCollider = w0; a.Malha = malha; a.car = body; a.carScript = car; a.FlipWeel = at.x < 0; });
+			Build.Add<Alinhamentoderoda>(roda, a => { a.CorrespondingCollider = rodas[i]; a.Malha = malha; a.car = body; a.carScript = car; a.FlipWeel = at.x < 0; });
 		}
 		car.w1 = rodas[0]; car.w2 = rodas[1]; car.w3 = rodas[2]; car.w4 = rodas[3];
 		int sectors = WaysPerLap / SectorWays + 1;

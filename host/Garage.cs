@@ -69,7 +69,7 @@ public static partial class Scenes
 		Watch(() => "stats block " + (g.speed.transform.parent.position.z == -130 ? "forward" : "back"));
 		Watch(() => Shell.Visible(g.PopUpBack) ? "pop-up: unlock hint and message " + (g.PopUpMessage.transform.localPosition.z == -200 ? "forward" : "back")
 			+ ", back button " + (g.PopUpBack.transform.localPosition.x == 0 ? "centred" : "left") : null);
-		WatchSoundAndFade();
+		WatchSounds();
 	}
 
 	// An item panel: its items, the price label, the equip and buy buttons with their labels, the unlock button.

@@ -62,12 +62,11 @@ public static partial class Scenes
 		Watch(() => "coins " + MainScript.grana);
 		Watch(() => "credits " + (m.credits.position == Vector3.zero && Shell.Visible(m.credits.gameObject) ? "on screen" : "off screen"));
 		Watch(() => "preview turned to " + (int)m.CarroPlayer.transform.rotation.eulerAngles.y + " degrees");
-		foreach (GameObject l in new[] { m.lockAdvanced, m.lockPro })
+		foreach (GameObject cadeado in new[] { m.lockAdvanced, m.lockPro })
 		{
-			GameObject cadeado = l;
 			Watch(() => cadeado && Shell.Visible(cadeado) ? "image " + cadeado.name : null);
 		}
-		WatchSoundAndFade();
+		WatchSounds();
 	}
 
 	static void FinalDeJogo()

@@ -84,7 +84,7 @@ public static partial class Scenes
 		m.netintantiador = sc.insta = Grelha<InstanciadorNetwork>(largada, Cars.NetworkPrefabs(), h, folow);
 		sc.insta.Servercontroler = sc;
 
-		WatchSoundAndFade();
+		WatchSounds();
 		Watch(() => sc.TrackLoad ? "track " + sc.TrackSelected + " (" + semente.Paidetodos.transform.childCount + " pieces)" : null);
 		Watch(() => (sc.paineldefundo.active ? "background" : "no background") + (luzes ? luzes.active ? ", start lights on" : "" : ", start lights gone")
 			+ (sc.StartRace && sc.insta.countdown > 0 ? ", countdown " + sc.insta.countdown.ToString("0.0", CultureInfo.InvariantCulture) : "")

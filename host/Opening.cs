@@ -14,8 +14,8 @@ public static partial class Scenes
 		Build.Sound(splash, "splash sound", 3f, false, false);
 		Build.Add<AlternaSplash>(splash, s => { s.tapjoySplash = first; s.galbelorSplash = second; s.fadeScript = fade; });
 		WatchImages(first, second);
-		Watch(() => fade.currentColor.a > 0 || fade.currentColor != new Color(0, 0, 0, 0) ? "fade " + fade.currentColor : null);
-		WatchSoundAndFade();
+		Watch(() => fade.currentColor != new Color(0, 0, 0, 0) ? "fade " + fade.currentColor : null);
+		WatchSounds();
 	}
 
 	static void Loading()
@@ -31,7 +31,7 @@ public static partial class Scenes
 		Build.Add<LoadingManager>(Build.Obj("Loading"), l => { l.tela1 = tela1; l.tela2 = tela2; });
 		WatchImages(tela1, tela2);
 		Watch(() => "next level " + LoadingManager.nextLevel);
-		WatchSoundAndFade();
+		WatchSounds();
 	}
 
 	static void Intro()
@@ -49,7 +49,7 @@ public static partial class Scenes
 		Build.Add<Intro>(intro, s => { s.timetogo = 30; s.fly = fly; s.cam = look; s.levelname = "Menu"; });
 		Watch(() => "camera at " + cam.transform.position + " facing " + cam.transform.forward
 			+ (fly.enabled ? ", flying through" : "") + (look.enabled ? ", looking at the track" : ""));
-		WatchSoundAndFade();
+		WatchSounds();
 	}
 
 	// An "image" line for each of these while it is active.
@@ -57,8 +57,7 @@ public static partial class Scenes
 	{
 		foreach (GameObject g in images)
 		{
-			GameObject i = g;
-			Watch(() => i && i.active ? "image " + i.name : null);
+			Watch(() => g && g.active ? "image " + g.name : null);
 		}
 	}
 }

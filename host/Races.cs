@@ -109,7 +109,7 @@ public static partial class Scenes
 		Build.Add<ScreenPlacement>(caixa, p => p.screenPos = new Vector3(60, 580, 10));
 		Build.Add<FixEZPlacement>(Build.Obj("throttle placement", hud), f => f.ex = caixa.GetComponent<EZScreenPlacement>());
 		Build.Add<TimeDestroy>(Build.Art("start lights"), t => t.TimeToDestroy = 40);
-		WatchSoundAndFade();
+		WatchSounds();
 		Watch(() => "camera mode " + folow.cameran);
 	}
 

@@ -52,8 +52,8 @@ public static partial class Scenes
 	static partial void RegisterTapjoy();
 	static partial void RegisterFreeDrive();
 
-	// A line for each sound playing and the screen fade, in any scene.
-	static void WatchSoundAndFade()
+	// A line for the sounds playing, in any scene.
+	static void WatchSounds()
 	{
 		Watch(() =>
 		{

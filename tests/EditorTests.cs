@@ -6,7 +6,7 @@ public class EditorTests : GameTest, System.IDisposable
 {
 	public void Dispose() { Application.platform = RuntimePlatform.LinuxPlayer; Input.touches = new Touch[0]; }
 	static MonoBehaviour Ed() { return (MonoBehaviour)Object.FindObjectOfType(typeof(TrackEditor)) ?? (MonoBehaviour)Object.FindObjectOfType(typeof(TrackEditorNetwork2)); }
-	static string Panel() { return ((UIPanelManager)GameObject.Find("panels").GetComponent<UIPanelManager>()).CurrentPanel.name; }
+	static string Panel() { return GameObject.Find("panels").GetComponent<UIPanelManager>().CurrentPanel.name; }
 	static Vector3 Cam() { return GameObject.Find("Main Camera").transform.position; }
 	static int[] Vec() { return (int[])Ed().GetType().GetField("pistavec").GetValue(Ed()); }
 	static void Index(int i) { Ed().GetType().GetField("index", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Ed(), i); }

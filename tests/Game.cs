@@ -43,7 +43,7 @@ public static class Game
 	static Dictionary<FieldInfo, object> firstValues;
 	static object Copy(object v) { return v is Array ? ((Array)v).Clone() : v; }
 
-	// Runs frames until the condition holds, for at most this many seconds of game-clock time.
+	// Runs frames until the condition holds, for at most this many seconds of real (unscaled) time.
 	public static bool RunUntil(Func<bool> condition, float seconds)
 	{
 		for (float t = 0; t < seconds; t += Shell.FrameTime)

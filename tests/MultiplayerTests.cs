@@ -1,6 +1,6 @@
 // The multiplayer. This test process is one peer, its game run at real time; each other peer is a
 // host process on this machine driven through its standard input. Each test has a registry folder
-// and a free port of its own. Then the rules the jobs rest on: CommonData.CompareTo, the grid slot
+// and a free port of its own. Then the rules the race rests on: CommonData.CompareTo, the grid slot
 // draw and PositionControl's ranking over the network.
 using System;
 using System.Collections.Generic;
